@@ -1,0 +1,23 @@
+using UnityEngine;
+
+[System.Serializable]
+public class CinematicColliderHandler :MonoBehaviour{
+public string cinematicID;
+public bool playerActivated;
+public void OnCollisionEnter2D(Collision2D col) {
+    var value = true;
+    if (playerActivated == value){//if player activates it
+    	if (col.collider.gameObject.tag == "Player")
+    		Activate();
+    }
+    else if(col.collider.gameObject.tag != "Player")//npc activates it
+    	Activate();
+	}
+	
+	
+public void Activate()
+{
+	
+	GameObject.Find("GameController").GetComponent<GameController>().CinematicCollision(cinematicID);
+}
+}

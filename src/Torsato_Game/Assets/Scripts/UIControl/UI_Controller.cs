@@ -1,0 +1,380 @@
+using UnityEngine;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class UI_Controller : MonoBehaviour {
+	public GameObject MessageField;
+	public GameObject MessageOutline;
+	public GameObject conversationField1;
+	public GameObject conversationField2;
+	public GameObject conversationBacking1;
+	public GameObject conversationBacking2;
+	Conversation currentConversation;
+	int conversationIndex1;
+	int conversationIndex2;
+	bool conversationFocus;
+	public bool conversationShowing;
+	UnityScript.Lang.Array conversationBuffer;
+	bool conversationBusy;
+	bool conversationTextAppearing;
+	bool conversationTextShowing;
+	float conversationTextTime;
+	public GameObject UIBack;
+	public GameObject UIBlood;
+	public GameObject UIEye;
+	public Sprite ClosedEye;
+	public Sprite OpenEye;
+	public Sprite skinrenderSkin;
+	public Sprite republicanSkin;
+	bool bMessageAppearing;
+	bool bMessageShowing;
+	bool bMessageDisappearing;
+	float bMessageTime;
+	bool bDisguised;
+	float bBloodTimer;
+	bool bBusy;
+	UnityScript.Lang.Array MessageBuffer;
+	int currentState;
+	float fBloodTimeLeft;
+	public GameObject conversationBubble1;
+	public GameObject conversationBubble2;
+	public virtual void Start() {
+		var messageFieldColor = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color;
+		var messageFieldAlpha = 0;
+		messageFieldColor.a = messageFieldAlpha;
+		((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color = messageFieldColor;
+		var messageOutlineColor = ((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color;
+		var messageOutlineAlpha = 0;
+		messageOutlineColor.a = messageOutlineAlpha;
+		((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color = messageOutlineColor;
+		var field1Color = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
+		var field1Alpha = 0;
+		field1Color.a = field1Alpha;
+		((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color = field1Color;
+		var field2Color = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color;
+		var field2Alpha = 0;
+		field2Color.a = field2Alpha;
+		((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color = field2Color;
+		var backing1Color = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color;
+		var backing1Alpha = 0;
+		backing1Color.a = backing1Alpha;
+		((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backing1Color;
+		var backing2Color = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color;
+		var backing2Alpha = 0;
+		backing2Color.a = backing2Alpha;
+		((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backing2Color;
+		conversationBuffer = new UnityScript.Lang.Array();
+		MessageBuffer = new UnityScript.Lang.Array();
+		var bloodScale = UIBlood.transform.localScale;
+		var bloodScaleY = 0;
+		bloodScale.y = bloodScaleY;
+		UIBlood.transform.localScale = bloodScale;
+		currentState = 0;
+		((Renderer)MessageField.GetComponent(typeof(Renderer))).sortingOrder = 200;
+		((Renderer)MessageOutline.GetComponent(typeof(Renderer))).sortingOrder = 199;
+		((Renderer)conversationField1.GetComponent(typeof(Renderer))).sortingOrder = 200;
+		((Renderer)conversationField2.GetComponent(typeof(Renderer))).sortingOrder = 200;
+		((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).sortingOrder = 199;
+		((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).sortingOrder = 199;
+		((Renderer)((SpriteRenderer)UIBack.GetComponent(typeof(SpriteRenderer)))).sortingOrder = 200;
+		((Renderer)((SpriteRenderer)UIBlood.GetComponent(typeof(SpriteRenderer)))).sortingOrder = 198;
+		((Renderer)((SpriteRenderer)UIEye.GetComponent(typeof(SpriteRenderer)))).sortingOrder = 202;
+		((Renderer)((SpriteRenderer)transform.Find("UISkin").GetComponent(typeof(SpriteRenderer)))).sortingOrder = 201;
+		((Renderer)((SpriteRenderer)transform.Find("BG").GetComponent(typeof(SpriteRenderer)))).sortingOrder = 199;
+		var bubble1Color = ((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color;
+		var bubble1Alpha = 0;
+		bubble1Color.a = bubble1Alpha;
+		((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color = bubble1Color;
+		var bubble2Color = ((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color;
+		var bubble2Alpha = 0;
+		bubble2Color.a = bubble2Alpha;
+		((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
+		((Renderer)((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer)))).sortingOrder = 100;
+		((Renderer)((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer)))).sortingOrder = 100;
+	}
+	public virtual void Update() {
+		var _this = this;
+		if (currentState == 0) {
+			HandleBlood();
+			_this.HandleConversation();
+		}
+		HandleMessages();
+	}
+	public virtual void HideUI() {
+		((Renderer)((SpriteRenderer)UIBlood.GetComponent(typeof(SpriteRenderer)))).enabled = false;
+		((Renderer)((SpriteRenderer)UIBack.GetComponent(typeof(SpriteRenderer)))).enabled = false;
+	}
+	public virtual void ShowUI() {
+		((Renderer)((SpriteRenderer)UIBlood.GetComponent(typeof(SpriteRenderer)))).enabled = true;
+		((Renderer)((SpriteRenderer)UIBack.GetComponent(typeof(SpriteRenderer)))).enabled = true;
+	}
+	public virtual void Pause() {
+		fBloodTimeLeft = bBloodTimer - Time.time;
+		currentState = 1;
+	}
+	public virtual void UnPause() {
+		bBloodTimer = Time.time + fBloodTimeLeft;
+		currentState = 0;
+	}
+	public virtual void StartBloodTimer(string disguise) {
+		var bloodScale = UIBlood.transform.localScale;
+		var bloodScaleY = 1f;
+		bloodScale.y = bloodScaleY;
+		UIBlood.transform.localScale = bloodScale;
+		bDisguised = true;
+		bBloodTimer = Time.time + 0.6f;
+		if (disguise == "guard") ((SpriteRenderer)transform.Find("UISkin").GetComponent(typeof(SpriteRenderer))).sprite = republicanSkin;
+	}
+	public virtual void Visibility(bool open) {
+		var trueValue = true;
+		if (open == trueValue) ((SpriteRenderer)UIEye.GetComponent(typeof(SpriteRenderer))).sprite = OpenEye; else ((SpriteRenderer)UIEye.GetComponent(typeof(SpriteRenderer))).sprite = ClosedEye;
+	}
+	public virtual void SkipMessage() {
+		var trueValue = true;
+		if (!conversationFocus) if (conversationTextAppearing == trueValue) {
+			var fieldAlpha = 0.995f;
+			var fieldColor = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
+			fieldColor.a = fieldAlpha;
+			((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color = fieldColor;
+			var backingAlpha = 0.995f;
+			var backingColor = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color;
+			backingColor.a = backingAlpha;
+			((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backingColor;
+		} else {
+			var fieldAlpha = 0.1f;
+			var fieldColor = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
+			fieldColor.a = fieldAlpha;
+			((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color = fieldColor;
+			var backingAlpha = 0.1f;
+			var backingColor = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color;
+			backingColor.a = backingAlpha;
+			((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backingColor;
+		} else if (conversationTextAppearing == trueValue) {
+			var fieldAlpha = 0.995f;
+			var fieldColor = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color;
+			fieldColor.a = fieldAlpha;
+			((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color = fieldColor;
+			var backingAlpha = 0.995f;
+			var backingColor = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color;
+			backingColor.a = backingAlpha;
+			((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backingColor;
+		} else {
+			var fieldAlpha = 0.1f;
+			var fieldColor = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color;
+			fieldColor.a = fieldAlpha;
+			((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color = fieldColor;
+			var backingAlpha = 0.1f;
+			var backingColor = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color;
+			backingColor.a = backingAlpha;
+			((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backingColor;
+		}
+		conversationTextTime = Time.time;
+	}
+	public virtual void ShowConversation(Conversation newConversation, bool lockMovement) {
+		var trueValue = true;
+		if (!conversationShowing) {
+			if (newConversation.person1 != null) conversationBubble1.transform.position = newConversation.person1.transform.position + (Vector3) new Vector2(0.13f, 0.45f);
+			if (newConversation.person2 != null) conversationBubble2.transform.position = newConversation.person2.transform.position + (Vector3) new Vector2(0.13f, 0.45f);
+			var bubble1Alpha = 1f;
+			var bubble1Color = ((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color;
+			bubble1Color.a = bubble1Alpha;
+			((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color = bubble1Color;
+			var bubble2Alpha = 1f;
+			var bubble2Color = ((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color;
+			bubble2Color.a = bubble2Alpha;
+			((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
+			if (lockMovement == trueValue) ((Player_Controller)GameObject.Find("Player_Character").GetComponent(typeof(Player_Controller))).bMovementEnabled = false;
+			currentConversation = newConversation;
+			conversationIndex1 = 0;
+			conversationIndex2 = 0;
+			if (currentConversation.startingSpeaker == 0) {
+				((TextMesh)conversationField1.GetComponent(typeof(TextMesh))).text = currentConversation.speech1[conversationIndex1];
+				((TextMesh)conversationBacking1.GetComponent(typeof(TextMesh))).text = currentConversation.speech1[conversationIndex1];
+				conversationIndex1++;
+				conversationFocus = false;
+			} else {
+				((TextMesh)conversationField2.GetComponent(typeof(TextMesh))).text = currentConversation.speech2[conversationIndex2];
+				((TextMesh)conversationBacking2.GetComponent(typeof(TextMesh))).text = currentConversation.speech2[conversationIndex2];
+				conversationIndex2++;
+				conversationFocus = true;
+			}
+			conversationShowing = true;
+			conversationTextAppearing = true;
+		} else conversationBuffer.Push(newConversation);
+	}
+	void HandleConversation() {
+		var trueValue = true;
+		var _this = this;
+		if (conversationShowing == trueValue) if (conversationTextAppearing == trueValue) if (!conversationFocus) if (!(((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color.a >= 1)) {
+			var fieldAlpha = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
+			var fieldColor = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
+			fieldColor.a = fieldAlpha;
+			((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color = fieldColor;
+			var backingAlpha = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
+			var backingColor = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color;
+			backingColor.a = backingAlpha;
+			((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backingColor;
+		} else {
+			conversationTextShowing = true;
+			conversationTextAppearing = false;
+			conversationTextTime = Time.time + 8;
+		} else if (!(((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color.a >= 1)) {
+			var fieldAlpha = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
+			var fieldColor = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color;
+			fieldColor.a = fieldAlpha;
+			((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color = fieldColor;
+			var backingAlpha = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
+			var backingColor = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color;
+			backingColor.a = backingAlpha;
+			((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backingColor;
+		} else {
+			conversationTextShowing = true;
+			conversationTextAppearing = false;
+			conversationTextTime = Time.time + 8;
+		} else if (conversationTextShowing == trueValue) {
+			if (!(Time.time < conversationTextTime)) conversationTextShowing = false;
+		} else {
+			string nextText = null;
+			if (!conversationFocus) if (!(((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color.a <= 0)) {
+				var fieldAlpha = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color.a - 0.1f;
+				var fieldColor = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
+				fieldColor.a = fieldAlpha;
+				((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color = fieldColor;
+				var backingAlpha = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color.a - 0.1f;
+				var backingColor = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color;
+				backingColor.a = backingAlpha;
+				((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backingColor;
+			} else {
+				conversationFocus = true;
+				nextText = _this.GetNextConversationText();
+				if (nextText != null) {
+					((TextMesh)conversationField2.GetComponent(typeof(TextMesh))).text = nextText;
+					((TextMesh)conversationBacking2.GetComponent(typeof(TextMesh))).text = nextText;
+					conversationTextAppearing = true;
+				} else {
+					conversationShowing = false;
+					((Player_Controller)GameObject.Find("Player_Character").GetComponent(typeof(Player_Controller))).bMovementEnabled = true;
+				}
+			} else if (!(((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color.a <= 0)) {
+				var fieldAlpha = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color.a - 0.1f;
+				var fieldColor = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color;
+				fieldColor.a = fieldAlpha;
+				((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color = fieldColor;
+				var backingAlpha = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color.a - 0.1f;
+				var backingColor = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color;
+				backingColor.a = backingAlpha;
+				((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backingColor;
+			} else {
+				conversationFocus = false;
+				nextText = _this.GetNextConversationText();
+				if (nextText != null) {
+					((TextMesh)conversationField1.GetComponent(typeof(TextMesh))).text = nextText;
+					((TextMesh)conversationBacking1.GetComponent(typeof(TextMesh))).text = nextText;
+					conversationTextAppearing = true;
+				} else {
+					var bubble1Alpha = 0;
+					var bubble1Color = ((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color;
+					bubble1Color.a = bubble1Alpha;
+					((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color = bubble1Color;
+					var bubble2Alpha = 0;
+					var bubble2Color = ((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color;
+					bubble2Color.a = bubble2Alpha;
+					((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
+					conversationShowing = false;
+					((Player_Controller)GameObject.Find("Player_Character").GetComponent(typeof(Player_Controller))).bMovementEnabled = true;
+				}
+			}
+		} else {
+			if (((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color.a != 0) {
+				var bubble1Alpha = 0;
+				var bubble1Color = ((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color;
+				bubble1Color.a = bubble1Alpha;
+				((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color = bubble1Color;
+				var bubble2Alpha = 0;
+				var bubble2Color = ((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color;
+				bubble2Color.a = bubble2Alpha;
+				((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
+			}
+			if (conversationBuffer.length > 0) {
+				_this.ShowConversation((Conversation)Boo.Lang.Runtime.RuntimeServices.Coerce(conversationBuffer[0], typeof(Conversation)), false);
+				conversationBuffer.RemoveAt(0);
+			}
+		}
+	}
+	string GetNextConversationText() {
+		string nextText = null;
+		if (!conversationFocus) {
+			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(currentConversation.speech1, null) && conversationIndex1 < currentConversation.speech1.Length) {
+				nextText = currentConversation.speech1[conversationIndex1];
+				conversationIndex1++;
+			}
+		} else if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(currentConversation.speech2, null) && conversationIndex2 < currentConversation.speech2.Length) {
+			nextText = currentConversation.speech2[conversationIndex2];
+			conversationIndex2++;
+		}
+		return nextText;
+	}
+	public virtual void ShowMessage(string text) {
+		if (!bBusy) {
+			((TextMesh)MessageField.GetComponent(typeof(TextMesh))).text = text;
+			((TextMesh)MessageOutline.GetComponent(typeof(TextMesh))).text = text;
+			bMessageAppearing = true;
+			bBusy = true;
+		} else if (text != "I don't need to go back that way..." && text != "That person doesn't seem to be listening." && text != "That person can't get here." && text != "Select a lower-ranking person to call over." && text != "Cannot send someone there." && text != "(You can press Escape to cancel)") MessageBuffer.push(text);
+	}
+	public virtual void HandleBlood() {
+		var trueValue = true;
+		if (bDisguised == trueValue && !(Time.time < bBloodTimer)) {
+			var bloodScaleY = UIBlood.transform.localScale.y - 0.1f;
+			var bloodScale = UIBlood.transform.localScale;
+			bloodScale.y = bloodScaleY;
+			UIBlood.transform.localScale = bloodScale;
+			bBloodTimer = Time.time + 1f;
+			if (!(UIBlood.transform.localScale.y > 0)) {
+				((SpriteRenderer)transform.Find("UISkin").GetComponent(typeof(SpriteRenderer))).sprite = skinrenderSkin;
+				bDisguised = false;
+			}
+		}
+	}
+	public virtual void HandleMessages() {
+		var trueValue = true;
+		if (bMessageAppearing == trueValue) if (!(((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a >= 1)) {
+			var fieldAlpha = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
+			var fieldColor = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color;
+			fieldColor.a = fieldAlpha;
+			((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color = fieldColor;
+			var outlineAlpha = ((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
+			var outlineColor = ((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color;
+			outlineColor.a = outlineAlpha;
+			((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color = outlineColor;
+		} else {
+			bMessageAppearing = false;
+			bMessageShowing = true;
+			bMessageTime = Time.time + 4;
+		} else if (bMessageShowing == trueValue) {
+			if (!(Time.time < bMessageTime)) {
+				bMessageDisappearing = true;
+				bMessageShowing = false;
+			}
+		} else if (bMessageDisappearing == trueValue) if (!(((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a <= 0)) {
+			var fieldAlpha = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a - 0.05f;
+			var fieldColor = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color;
+			fieldColor.a = fieldAlpha;
+			((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color = fieldColor;
+			var outlineAlpha = ((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color.a - 0.05f;
+			var outlineColor = ((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color;
+			outlineColor.a = outlineAlpha;
+			((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color = outlineColor;
+		} else bMessageDisappearing = false; else {
+			bBusy = false;
+			if (MessageBuffer.length > 0) {
+				string nextMsg;
+				nextMsg = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(MessageBuffer[0], typeof(string));
+				ShowMessage(nextMsg);
+				MessageBuffer.RemoveAt(0);
+			}
+		}
+	}
+	public new virtual void Main() {
+	}
+}
