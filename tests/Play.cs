@@ -1,0 +1,68 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Plays the example's scene as a player would, through the host's commands.
+public static class Play
+{
+	public static void Start()
+	{
+		Host.Print = line => { };
+		Host.Start(1);
+		Run("wait 1");
+	}
+
+	// Clicks the start button at the screen's centre and waits for the opening pan to end
+	public static void Begin()
+	{
+		Run("mouse 512 384", "wait 1", "mousedown 0", "wait 1", "mouseup 0", "wait 181");
+	}
+
+	public static void Skip(int waypoint)
+	{
+		Start();
+		Begin();
+		Run("skip " + waypoint, "wait 2");
+	}
+
+	public static void Run(params string[] commands)
+	{
+		foreach (string command in commands) Host.Run(command);
+	}
+
+	// Holds the keys down for the frames given
+	public static void Walk(string keys, int frames)
+	{
+		foreach (string key in keys.Split(' ')) Host.Run("press " + key);
+		Host.Run("wait " + frames);
+		foreach (string key in keys.Split(' ')) Host.Run("release " + key);
+		Host.Run("wait 1");
+	}
+
+	// Points the mouse at a place in the world
+	public static void Point(Vector2 world)
+	{
+		Camera camera = Camera.main;
+		float pixels = Screen.height / (2 * camera.orthographicSize);
+		Vector3 at = camera.transform.position;
+		Engine.MoveMouse(Screen.width / 2f + (world.x - at.x) * pixels, Screen.height / 2f + (world.y - at.y) * pixels);
+	}
+
+	public static T Get<T>(string name) where T : Component
+	{
+		return GameObject.Find(name).GetComponent<T>();
+	}
+
+	public static T Get<T>(string puzzle, string name) where T : Component
+	{
+		return GameObject.Find(puzzle).transform.Find(name).GetComponent<T>();
+	}
+
+	public static Vector3 At(string name) { return GameObject.Find(name).transform.position; }
+
+	public static bool Said(string text) { return Host.Lines.Any(line => line.Contains(text)); }
+
+	public static string Sprite(string name) { return Get<SpriteRenderer>(name).sprite.name; }
+}
