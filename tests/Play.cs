@@ -50,6 +50,13 @@ public static class Play
 		Engine.MoveMouse(Screen.width / 2f + (world.x - at.x) * pixels, Screen.height / 2f + (world.y - at.y) * pixels);
 	}
 
+	// Runs frames until the condition holds, at most the frames given
+	public static void Until(System.Func<bool> condition, int frames)
+	{
+		while (!condition() && frames-- > 0) Engine.Frame();
+		Assert.True(condition());
+	}
+
 	public static T Get<T>(string name) where T : Component
 	{
 		return GameObject.Find(name).GetComponent<T>();
@@ -65,4 +72,38 @@ public static class Play
 	public static bool Said(string text) { return Host.Lines.Any(line => line.Contains(text)); }
 
 	public static string Sprite(string name) { return Get<SpriteRenderer>(name).sprite.name; }
+}
+
+public static class Intro
+{
+	// Presses space (talk, or skip the line showing) and waits
+	public static void Space(int frames)
+	{
+		Play.Run("press space", "wait 1", "release space", "wait " + frames);
+	}
+
+	// Talks to the friend in reach through a conversation of two lines, skipping each
+	public static void Talk()
+	{
+		Space(30);
+		Space(30);
+		Space(30);
+	}
+
+	// From the start of the game: Loup twice (knocked out), Marie twice, Marceau twice, until he leaves
+	public static void TalkToAll()
+	{
+		Play.Walk("down left", 30);
+		Talk();
+		Talk();
+		Play.Run("wait 1400");
+		Play.Walk("up right", 30);
+		Play.Walk("down right", 40);
+		Talk();
+		Talk();
+		Play.Walk("up left", 80);
+		Talk();
+		Play.Run("wait 600");
+		Talk();
+	}
 }

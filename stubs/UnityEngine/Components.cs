@@ -138,13 +138,17 @@ namespace UnityEngine
 	{
 		public Vector2 offset;
 		internal Vector2 center { get { return (Vector2)transform.position + offset; } }
+		bool bodyFound;
+		Rigidbody2D attachedBody;
+		// The body on this object or a parent (looked up once: the scene adds no body later)
 		internal Rigidbody2D body
 		{
 			get
 			{
-				for (Transform t = transform; t != null; t = t.parent)
-					if (t.GetComponent(typeof(Rigidbody2D)) != null) return (Rigidbody2D)t.GetComponent(typeof(Rigidbody2D));
-				return null;
+				for (Transform t = transform; t != null && !bodyFound; t = t.parent)
+					bodyFound = (attachedBody = (Rigidbody2D)t.GetComponent(typeof(Rigidbody2D))) != null;
+				bodyFound = true;
+				return attachedBody;
 			}
 		}
 		internal virtual Vector2 halfSize { get { return new Vector2(0, 0); } }
@@ -213,9 +217,9 @@ namespace UnityEngine
 			if (direction.magnitude == 0) return hit;
 			direction = direction / direction.magnitude;
 			float nearest = float.PositiveInfinity;
-			foreach (Collider2D c in Engine.Colliders())
+			foreach (Collider2D c in Engine.colliders)
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0 || !c.enabled || !c.gameObject.inScene || !c.gameObject.activeInHierarchy) continue;
 				float t = c.Entry(origin, direction);
 				if (t >= 0 && t <= distance && t < nearest)
 				{

@@ -28,7 +28,7 @@ namespace UnityEngine
 		// An empty scene at time 0.
 		public static void Reset(int seed)
 		{
-			objects.Clear(); byName.Clear(); destroyQueue.Clear(); coroutines.Clear(); contacts.Clear();
+			objects.Clear(); byName.Clear(); colliders.Clear(); behaviours.Clear(); animators.Clear(); destroyQueue.Clear(); coroutines.Clear(); contacts.Clear();
 			pressed.Clear(); released.Clear(); Input.held.Clear(); Input.down.Clear(); Input.up.Clear();
 			hovered = pressedOn = null;
 			Time.time = 0;
@@ -56,12 +56,21 @@ namespace UnityEngine
 			return null;
 		}
 
+		internal static List<Collider2D> colliders = new List<Collider2D>();
+		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		internal static List<Animator> animators = new List<Animator>();
+
+		internal static void Register(Component c, bool add)
+		{
+			if (c is Collider2D) { if (add) colliders.Add((Collider2D)c); else colliders.Remove((Collider2D)c); }
+			if (c is MonoBehaviour) { if (add) behaviours.Add((MonoBehaviour)c); else behaviours.Remove((MonoBehaviour)c); }
+			if (c is Animator) { if (add) animators.Add((Animator)c); else animators.Remove((Animator)c); }
+		}
+
 		internal static IEnumerable<Collider2D> Colliders()
 		{
-			foreach (GameObject go in objects)
-				if (go.inScene && go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is Collider2D && ((Collider2D)c).enabled && !c.destroyed) yield return (Collider2D)c;
+			foreach (Collider2D c in colliders)
+				if (c.enabled && c.gameObject.inScene && c.gameObject.activeInHierarchy) yield return c;
 		}
 
 		// Calls a script's method by name, as Unity sends its messages; an error is reported and the frame goes on.
@@ -83,10 +92,10 @@ namespace UnityEngine
 			Input.down = pressed; Input.up = released;
 			pressed = new HashSet<string>(); released = new HashSet<string>();
 
-			GameObject[] scene = objects.Where(go => go.inScene).ToArray();
-			foreach (MonoBehaviour b in Behaviours(scene))
+			MonoBehaviour[] scripts = behaviours.Where(b => b.gameObject.inScene && b.gameObject.activeInHierarchy).ToArray();
+			foreach (MonoBehaviour b in scripts)
 				if (!b.started && b.enabled) { b.started = true; Call(b, "Start"); }
-			foreach (MonoBehaviour b in Behaviours(scene))
+			foreach (MonoBehaviour b in scripts)
 				if (b.started && b.enabled && !b.destroyed && b.gameObject.inScene && b.gameObject.activeInHierarchy) Call(b, "Update");
 
 			foreach (Coroutine c in coroutines.ToArray())
@@ -94,22 +103,14 @@ namespace UnityEngine
 				if (c.owner.destroyed) coroutines.Remove(c);
 				else if (Time.time >= c.resumeTime && !c.Step()) coroutines.Remove(c);
 			}
-			foreach (GameObject go in scene)
-				if (go.inScene && go.activeInHierarchy && go.GetComponent(typeof(Animator)) is Animator a && a.enabled) a.Advance(FrameTime);
+			foreach (Animator a in animators.ToArray())
+				if (a.enabled && !a.destroyed && a.gameObject.inScene && a.gameObject.activeInHierarchy) a.Advance(FrameTime);
 
 			Contacts();
 			MouseEvents();
 
 			foreach (Object o in destroyQueue.ToArray()) Remove(o);
 			destroyQueue.Clear();
-		}
-
-		static IEnumerable<MonoBehaviour> Behaviours(GameObject[] scene)
-		{
-			foreach (GameObject go in scene)
-				if (go.inScene && go.activeInHierarchy)
-					foreach (Component c in go.components.ToArray())
-						if (c is MonoBehaviour) yield return (MonoBehaviour)c;
 		}
 
 		static bool Touching(Collider2D a, Collider2D b)
@@ -129,17 +130,18 @@ namespace UnityEngine
 		static void Contacts()
 		{
 			Collider2D[] all = Colliders().ToArray();
+			Rigidbody2D[] bodies = all.Select(c => c.body).ToArray();
+			Vector2[] centers = all.Select(c => c.center).ToArray();
+			float[] reach = all.Select(c => c is CircleCollider2D ? ((CircleCollider2D)c).radius : c.halfSize.magnitude).ToArray();
 			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
-			foreach (Collider2D a in all)
+			for (int i = 0; i < all.Length; i++)
 			{
-				Rigidbody2D body = a.body;
-				if (body == null) continue;
-				foreach (Collider2D b in all)
+				if (bodies[i] == null) continue;
+				for (int j = 0; j < all.Length; j++)
 				{
-					if (a == b) continue;
-					Rigidbody2D other = b.body;
-					if (other == body || (other != null && b.id < a.id)) continue;
-					if (Touching(a, b)) now.Add(a.id < b.id ? (a, b) : (b, a));
+					if (bodies[j] == bodies[i] || (bodies[j] != null && j < i)) continue;
+					if (Math.Abs(centers[i].x - centers[j].x) > reach[i] + reach[j] || Math.Abs(centers[i].y - centers[j].y) > reach[i] + reach[j]) continue;
+					if (Touching(all[i], all[j])) now.Add(all[i].id < all[j].id ? (all[i], all[j]) : (all[j], all[i]));
 				}
 			}
 			foreach (var pair in now.Where(p => !contacts.Contains(p)).ToArray()) Send(pair, "OnCollisionEnter2D");
@@ -189,7 +191,11 @@ namespace UnityEngine
 			if (go == null)
 			{
 				o.destroyed = true;
-				if (o is Component) ((Component)o).gameObject.components.Remove((Component)o);
+				if (o is Component)
+				{
+					((Component)o).gameObject.components.Remove((Component)o);
+					Register((Component)o, false);
+				}
 				return;
 			}
 			if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
@@ -201,7 +207,11 @@ namespace UnityEngine
 			go.destroyed = true;
 			objects.Remove(go);
 			byName[go.name].Remove(go);
-			foreach (Component c in go.components) c.destroyed = true;
+			foreach (Component c in go.components)
+			{
+				c.destroyed = true;
+				Register(c, false);
+			}
 			foreach (Transform child in go.transform.children) MarkDestroyed(child.gameObject);
 		}
 
@@ -265,7 +275,7 @@ namespace UnityEngine
 				for (int i = 0; i < array.Length; i++) array.SetValue(CopyValue(array.GetValue(i), map), i);
 				return array;
 			}
-			if (!(value is Object) && value.GetType().IsSerializable && value.GetType().Assembly != typeof(object).Assembly)
+			if (!(value is Object) && value.GetType().IsDefined(typeof(SerializableAttribute), false) && value.GetType().Assembly != typeof(object).Assembly)
 			{
 				object copy = Activator.CreateInstance(value.GetType());
 				foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))

@@ -75,6 +75,7 @@ namespace UnityEngine
 			Component component = (Component)Activator.CreateInstance(type);
 			component.gameObject = this;
 			components.Add(component);
+			Engine.Register(component, true);
 			return component;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

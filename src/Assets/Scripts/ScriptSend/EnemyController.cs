@@ -1078,6 +1078,7 @@ public partial class EnemyController : MonoBehaviour
 
     public virtual void PlayGunshot()
     {
+        ((SoundEffectController)GameObject.Find("SoundEffectController").GetComponent(typeof(SoundEffectController))).PlayGunshot();
     }
     public virtual bool InList(GameObject item, UnityScript.Lang.Array list)
     {
