@@ -28,8 +28,8 @@ public static class Scene
 		ui.UIEye = Picture("UIEye", uiObject, -2.2f, -1.3f);
 		Picture("UISkin", uiObject, -2.2f, -1.5f);
 		Picture("BG", uiObject, 0, -1.6f);
-		ui.conversationBubble1 = Picture("conversationBubble1", uiObject, 0, 0);
-		ui.conversationBubble2 = Picture("conversationBubble2", uiObject, 0, 0);
+		ui.conversationBubble1 = Picture(Make("conversationBubble1", null, 0, 0));
+		ui.conversationBubble2 = Picture(Make("conversationBubble2", null, 0, 0));
 
 		// The player, where BeginGame puts the camera
 		GameObject player = Make("Player_Character", null, 1.2f, -1.2f, "Player");
@@ -91,7 +91,7 @@ public static class Scene
 	// The inn: the four friends, the locked door out, the cinematic collider and a shadow
 	static GameObject IntroArea()
 	{
-		GameObject area = Puzzle(Prefab(Make("IntroArea", null, 0, 0)), 1, 1.2f, -1.2f, 0.3f, -0.3f);
+		GameObject area = Puzzle(Prefab(Make("IntroArea", null, 0, 0)), 1, 1.2f, -0.9f, 0.3f, -0.3f);
 		EnemyController marceau = Friend(area, "Marceau", 1.2f, -0.7f,
 			Talk("Sebastien! Quite a crowd tonight.", "It's a good night for the Inn, Marceau."));
 		Line(area, 0, 1.2f, -0.45f, 1.2f, -0.2f, 1.2f, 0.05f, 1.2f, 0.3f);
@@ -174,7 +174,7 @@ public static class Scene
 	{
 		GameObject area = Puzzle(Prefab(Make("Puzzle03", null, 0, 0)), 6);
 		Standing(area, "Sentry", 0, -1.5f, 0, 0.3f, "Guard");
-		Wall(area, 0.6f, -0.8f, 0.5f, 0.1f);
+		Wall(area, 0.5f, -0.8f, 0.8f, 0.1f);
 		return area;
 	}
 
@@ -290,6 +290,8 @@ public static class Scene
 	static EnemyController Standing(GameObject area, string name, float x, float y, float lookX, float lookY, string type)
 	{
 		EnemyController enemy = Enemy(area, name, x, y, type);
+		// the facing TurnToFace gives that way, from the first frame on
+		enemy.iVisionFacing = lookY < 0 ? 5 : lookY > 0.2f ? 1 : lookY > 0 ? 0 : 7;
 		enemy.PatrolPath1 = new GameObject[] { LookAt(area, x + lookX, y + lookY, -1) };
 		return enemy;
 	}

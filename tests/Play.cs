@@ -27,6 +27,20 @@ public static class Play
 		Run("skip " + waypoint, "wait 2");
 	}
 
+	// From a puzzle's CheckPoint: down to the enemy 1.4 below, and a kill from behind
+	public static void KillBelow()
+	{
+		Walk("down right", 165);
+		Run("press space", "wait 1", "release space", "wait 40");
+	}
+
+	public static Player_Controller Player { get { return Get<Player_Controller>("Player_Character"); } }
+
+	public static GameController Game { get { return Get<GameController>("GameController"); } }
+
+	// The player's place from the CheckPoint of the puzzle he is in
+	public static Vector3 FromCheckPoint() { return At("Player_Character") - GameObject.Find("Player_Character").transform.parent.Find("CheckPoint").position; }
+
 	public static void Run(params string[] commands)
 	{
 		foreach (string command in commands) Host.Run(command);
