@@ -361,7 +361,7 @@ public static class Scene
 	static GameObject Ball(GameObject owner)
 	{
 		GameObject ball = Make("CollisionBall", owner.transform, 0, 0, owner.tag == "Player" ? "Player" : "Untagged");
-		Circle(ball, 0.05f);
+		Circle(ball, owner.tag == "Player" ? 0.05f : 0.02f);
 		ball.AddComponent<Rigidbody2D>();
 		Add<CollisionBallHandler>(ball);
 		return ball;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's frame loop, which the game scripts never call: Start, Update, coroutines,
-// animation events, 2D contacts, mouse events and destroys, one frame a call; and the keys, buttons and
+// animation events, destroys, then 2D contacts and mouse events, one frame a call; and the keys, buttons and
 // pointer a host presses and moves. Not Unity's code.
 using System;
 using System.Collections;
@@ -106,11 +106,11 @@ namespace UnityEngine
 			foreach (Animator a in animators.ToArray())
 				if (a.enabled && !a.destroyed && a.gameObject.inScene && a.gameObject.activeInHierarchy) a.Advance(FrameTime);
 
-			Contacts();
-			MouseEvents();
-
+			// Destroys take effect at the frame's end, before the physics of the next step, as in Unity
 			foreach (Object o in destroyQueue.ToArray()) Remove(o);
 			destroyQueue.Clear();
+			Contacts();
+			MouseEvents();
 		}
 
 		static bool Touching(Collider2D a, Collider2D b)
