@@ -74,7 +74,7 @@ public static class Scene
 		Picture(bloodPrefab);
 		GameObject[] puzzles = {
 			IntroArea(), IntroArea2(), IntroArea3(), Puzzle01(), Puzzle02(), Puzzle03(), Puzzle04(), Puzzle05(),
-			Puzzle06(), Puzzle07(), Puzzle08(), Puzzle09(), Puzzle10(), Puzzle(Prefab(Make("Puzzle11", null, 0, 0)), 14), Puzzle(Prefab(Make("Puzzle12", null, 0, 0)), 15) };
+			Puzzle(Prefab(Make("Puzzle06", null, 0, 0)), 9), Puzzle07(), Puzzle08(), Puzzle09(), Puzzle10(), Puzzle11(), Puzzle(Prefab(Make("Puzzle12", null, 0, 0)), 15) };
 		Vector2[] places = {
 			new Vector2(0, 0), new Vector2(-0.93f, 1.872f), new Vector2(-24.8f, 5.31f), new Vector2(-24.8f, 5.31f), new Vector2(-22.01f, 3.59f),
 			new Vector2(-9.3f, 0.31f), new Vector2(-0.31f, -3.59f), new Vector2(5.58f, -2.496f), new Vector2(0, 0), new Vector2(1.86f, -0.624f),
@@ -200,14 +200,6 @@ public static class Scene
 		return area;
 	}
 
-	// A bartender to kill and a lovelorn soldier to drug
-	static GameObject Puzzle06()
-	{
-		GameObject area = Puzzle(Prefab(Make("Puzzle06", null, 0, 0)), 9);
-		Standing(area, "Barkeep", 0, -1.4f, 0, -0.3f, "Bartender");
-		Standing(area, "Soldier", 0.8f, -1.2f, 0, -0.3f, "Guard").traits = new string[] { "lovelorn" };
-		return area;
-	}
 
 	// A seductress to kill, a soldier to send away and the tiles to send him to
 	static GameObject Puzzle07()
@@ -219,9 +211,18 @@ public static class Scene
 		return area;
 	}
 
+	// A bartender to kill and a lovelorn soldier to drug
 	static GameObject Puzzle08()
 	{
 		GameObject area = Puzzle(Prefab(Make("Puzzle08", null, 0, 0)), 11);
+		Standing(area, "Barkeep", 0, -1.4f, 0, -0.3f, "Bartender");
+		Standing(area, "Soldier", 0.8f, -1.2f, 0, -0.3f, "Guard").traits = new string[] { "lovelorn" };
+		return area;
+	}
+
+	static GameObject Puzzle11()
+	{
+		GameObject area = Puzzle(Prefab(Make("Puzzle11", null, 0, 0)), 14);
 		Standing(area, "Villager", 0, -1.4f, 0, -0.3f, "Innocent");
 		return area;
 	}

@@ -94,7 +94,7 @@ public class PathfindingTileHandler : MonoBehaviour  {
 		for (int i = 0; i < pos.Length; i++) {
 			//Reacheability decision based on this formula
 			//If distance between the two is 0.4f or larger immediately fail
-			if ((pos[i].transform.position - this.gameObject.transform.position).magnitude < (0.4f)) {
+			if ((pos[i].transform.position - this.gameObject.transform.position).magnitude < (0.4f) && (pos[i].transform.position - this.gameObject.transform.position).magnitude > 0) {
 				bool didHit = false;
 				UnityScript.Lang.Array furtherColliders = new UnityScript.Lang.Array();
 				//Shooting a Ray towards the other point. If it hits something else that isn't a walkable tile then this is not 
