@@ -32,24 +32,24 @@ public class WorldTests
 		Assert.True(step.x > 0.1f && step.y < -0.05f);
 	}
 
-	static Vector3 Camera { get { return Play.At("Main Camera"); } }
+	static Vector3 CameraAt { get { return Play.At("Main Camera"); } }
 
 	[Fact]
-	public void CameraJob()
+	public void Camera()
 	{
 		Play.Start();
 		Play.Run("mouse 512 384", "wait 1", "mousedown 0", "wait 1", "mouseup 0", "wait 90");
-		Assert.InRange(Camera.y, -1.1f, -1);
+		Assert.InRange(CameraAt.y, -1.1f, -1);
 		Assert.False(Play.Player.bMovementEnabled);
 		Assert.False(Play.Game.bCameraEnabled);
 		Play.Run("wait 91");
-		Assert.Equal(-0.9f, Camera.y, 2);
+		Assert.Equal(-0.9f, CameraAt.y, 2);
 		Assert.True(Play.Player.bMovementEnabled);
 		Assert.True(Play.Game.bCameraEnabled);
 		Play.Run("mouse 5 384", "wait 120");
-		Assert.Equal(Play.At("Player_Character").x - 3, Camera.x, 1);
+		Assert.Equal(Play.At("Player_Character").x - 3, CameraAt.x, 1);
 		Play.Run("mouse 512 760", "wait 30");
-		Assert.Equal(-0.9f + 1.5f, Camera.y, 1);
+		Assert.Equal(-0.9f + 1.5f, CameraAt.y, 1);
 	}
 
 	[Fact]
@@ -82,6 +82,9 @@ public class WorldTests
 		Play.Run("wait 300");
 		Assert.Equal("The Servant's entrance is around here", Play.Get<TextMesh>("MessageField").text);
 		Assert.False(Play.Said("Cannot send someone there."));
+		Play.Run("wait 300");
+		Play.Game.DisplayUIMessage("Cannot send someone there.");
+		Assert.Equal("Cannot send someone there.", Play.Get<TextMesh>("MessageField").text);
 	}
 
 	[Fact]
