@@ -146,6 +146,7 @@ public class WorldTests
 		Assert.Equal("blueKeySprite", GameObject.Find("Officer").transform.Find("inventoryIcon").GetComponent<SpriteRenderer>().sprite.name);
 		Play.Walk("down left", 90);
 		Play.KillBelow();
+		Assert.Equal("key", Play.Player.inventory[0]);
 		Assert.False(door.GetComponent<DoorController>().RequiresKey);
 		Play.Walk("up left", 165);
 		Play.Walk("up right", 90);
