@@ -2,7 +2,6 @@
 // animation events, destroys, then 2D contacts and mouse events, one frame a call; and the keys, buttons and
 // pointer a host presses and moves. Not Unity's code.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -16,6 +15,9 @@ namespace UnityEngine
 		internal static Dictionary<string, List<GameObject>> byName = new Dictionary<string, List<GameObject>>();
 		internal static List<Object> destroyQueue = new List<Object>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
+		internal static List<Collider2D> colliders = new List<Collider2D>();
+		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		internal static List<Animator> animators = new List<Animator>();
 		static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 		static HashSet<string> pressed = new HashSet<string>(), released = new HashSet<string>();
 		static Collider2D hovered, pressedOn;
@@ -55,10 +57,6 @@ namespace UnityEngine
 				foreach (GameObject go in named) if (go.inScene && go.activeInHierarchy) return go;
 			return null;
 		}
-
-		internal static List<Collider2D> colliders = new List<Collider2D>();
-		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-		internal static List<Animator> animators = new List<Animator>();
 
 		internal static void Register(Component c, bool add)
 		{
