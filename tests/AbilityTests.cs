@@ -3,8 +3,6 @@ using Xunit;
 
 public class AbilityTests
 {
-	static void Press(string key) { Play.Run("press " + key, "wait 1", "release " + key, "wait 1"); }
-
 	static void Click() { Play.Run("mousedown 0", "wait 1", "mouseup 0", "wait 1"); }
 
 	static Vector3 InPuzzle(string puzzle, float x, float y) { return GameObject.Find(puzzle).transform.position + new Vector3(x, y, 0); }
@@ -19,7 +17,7 @@ public class AbilityTests
 		Assert.True(indicator.enabled);
 		Assert.Equal("killIndicator", indicator.sprite.name);
 		Play.Walk("down right", 15);
-		Play.Run("press space", "wait 1", "release space", "wait 1");
+		Play.Press("space");
 		Assert.Equal("KillSouth", Play.Get<Animator>("Player_Character").state);
 		Assert.True(Play.Player.bKilling);
 		Play.Run("wait 30");
@@ -63,7 +61,7 @@ public class AbilityTests
 		Play.KillBelow();
 		Assert.Equal("bartenderIconSprite", Play.Sprite("abilityIcon"));
 		Play.Walk("up right", 120);
-		Press("f");
+		Play.Press("f");
 		Assert.False(Play.Player.bHasAbilityBartender);
 		EnemyController soldier = Play.Get<EnemyController>("Puzzle08(Clone)", "Soldier");
 		Play.Run("wait 60");
@@ -84,12 +82,12 @@ public class AbilityTests
 		Play.Run("wait 270");
 		Assert.True(Play.Player.bHasAbilitySeduce);
 		Play.Walk("up right", 120);
-		Press("f");
+		Play.Press("f");
 		Assert.Equal(1, Play.Player.currentState);
-		Press("escape");
+		Play.Press("escape");
 		Assert.Equal(0, Play.Player.currentState);
 		Assert.Null(GameObject.Find("targetingReticle(Clone)"));
-		Press("f");
+		Play.Press("f");
 		Play.Until(() => Play.Said("'Left Click' wherever you want to send them!"), 2400);
 		Play.Run("wait 600");
 		Play.Point(InPuzzle("Puzzle07(Clone)", -0.5f, -0.6f));
@@ -118,7 +116,7 @@ public class AbilityTests
 	{
 		Play.Skip(7);
 		Play.KillBelow();
-		Press("f");
+		Play.Press("f");
 		Play.Until(() => Play.Said("'Left Click' on the person you want to call over!"), 2400);
 		Play.Run("wait 300");
 		Play.Point(InPuzzle("Puzzle04(Clone)", 0.4f, -1.6f));

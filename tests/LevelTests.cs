@@ -33,7 +33,7 @@ public class LevelTests
 		GameObject puzzle = GameObject.Find("Puzzle04(Clone)");
 		Play.Walk("down right", 30);
 		Play.Get<CollisionBallHandler>("Player_Character", "CollisionBall").iHidden = 1;
-		Play.Run("press q", "wait 1", "release q", "wait 2");
+		Play.Press("q", 2);
 		Assert.True(puzzle == null);
 		Assert.NotNull(GameObject.Find("Puzzle04(Clone)"));
 		Assert.True(((Vector2)Play.FromCheckPoint()).magnitude < 0.001f);
@@ -68,9 +68,9 @@ public class LevelTests
 		Assert.Equal(1.8f, reach.Max(), 2);
 		Assert.True(reach.Min() < 1.7f);
 
-		Play.Run("press v", "wait 1", "release v", "wait 2");
+		Play.Press("v", 2);
 		Assert.Empty(Vision("Sentry", "outerVision").vertices);
-		Play.Run("press v", "wait 1", "release v", "wait 1");
+		Play.Press("v");
 		Assert.Equal(32, Vision("Sentry", "outerVision").vertices.Length);
 
 		Play.Walk("right", 90);

@@ -31,7 +31,7 @@ public static class Play
 	public static void KillBelow()
 	{
 		Walk("down right", 165);
-		Run("press space", "wait 1", "release space", "wait 40");
+		Press("space", 40);
 	}
 
 	public static Player_Controller Player { get { return Get<Player_Controller>("Player_Character"); } }
@@ -44,6 +44,12 @@ public static class Play
 	public static void Run(params string[] commands)
 	{
 		foreach (string command in commands) Host.Run(command);
+	}
+
+	// Presses and releases a key, then waits the frames given
+	public static void Press(string key, int frames = 1)
+	{
+		Run("press " + key, "wait 1", "release " + key, "wait " + frames);
 	}
 
 	// Holds the keys down for the frames given
@@ -93,7 +99,7 @@ public static class Intro
 	// Presses space (talk, or skip the line showing) and waits
 	public static void Space(int frames)
 	{
-		Play.Run("press space", "wait 1", "release space", "wait " + frames);
+		Play.Press("space", frames);
 	}
 
 	// Talks to the friend in reach through a conversation of two lines, skipping each

@@ -162,11 +162,13 @@ public class WorldTests
 	{
 		Play.Skip(7);
 		Play.KillBelow();
-		Play.Run("wait 60", "press f", "wait 1", "release f", "wait 1");
+		Play.Run("wait 60");
+		Play.Press("f");
 		Assert.Equal(1, Play.Player.currentState);
 		Assert.Equal(1, Play.Get<Puzzle_Controller>("Puzzle04(Clone)").currentState);
 		Assert.Equal(1, Play.Get<EnemyController>("Puzzle04(Clone)", "Soldier").currentState);
-		Play.Run("wait 900", "press escape", "wait 1", "release escape", "wait 1");
+		Play.Run("wait 900");
+		Play.Press("escape");
 		Assert.Equal(0, Play.Get<EnemyController>("Puzzle04(Clone)", "Soldier").currentState);
 		Assert.True(Play.Player.bDisguised);
 		Play.Run("wait 480");

@@ -138,6 +138,8 @@ namespace UnityEngine
 	{
 		public Vector2 offset;
 		internal Vector2 center { get { return (Vector2)transform.position + offset; } }
+		// Enabled, on an active object in the scene
+		internal bool live { get { return enabled && gameObject.inScene && gameObject.activeInHierarchy; } }
 		bool bodyFound;
 		Rigidbody2D attachedBody;
 		// The body on this object or a parent (looked up once: the scene adds no body later)
@@ -145,9 +147,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				for (Transform t = transform; t != null && !bodyFound; t = t.parent)
-					bodyFound = (attachedBody = (Rigidbody2D)t.GetComponent(typeof(Rigidbody2D))) != null;
-				bodyFound = true;
+				if (!bodyFound)
+				{
+					for (Transform t = transform; t != null && attachedBody == null; t = t.parent)
+						attachedBody = (Rigidbody2D)t.GetComponent(typeof(Rigidbody2D));
+					bodyFound = true;
+				}
 				return attachedBody;
 			}
 		}
@@ -219,7 +224,7 @@ namespace UnityEngine
 			float nearest = float.PositiveInfinity;
 			foreach (Collider2D c in Engine.colliders)
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0 || !c.enabled || !c.gameObject.inScene || !c.gameObject.activeInHierarchy) continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0 || !c.live) continue;
 				float t = c.Entry(origin, direction);
 				if (t >= 0 && t <= distance && t < nearest)
 				{

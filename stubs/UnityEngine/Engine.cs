@@ -68,7 +68,7 @@ namespace UnityEngine
 		internal static IEnumerable<Collider2D> Colliders()
 		{
 			foreach (Collider2D c in colliders)
-				if (c.enabled && c.gameObject.inScene && c.gameObject.activeInHierarchy) yield return c;
+				if (c.live) yield return c;
 		}
 
 		// Calls a script's method by name, as Unity sends its messages; an error is reported and the frame goes on.
@@ -153,7 +153,8 @@ namespace UnityEngine
 			if (!pair.Item2.gameObject.destroyed) SendTo(pair.Item2.gameObject, message, new Collision2D { collider = pair.Item1 });
 		}
 
-		static void SendTo(GameObject go, string message, params object[] args)
+		// Calls the named method on every script of the object that has it.
+		internal static void SendTo(GameObject go, string message, params object[] args)
 		{
 			foreach (Component c in go.components.ToArray()) if (c is MonoBehaviour) Call(c, message, args);
 		}

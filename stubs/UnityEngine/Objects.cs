@@ -98,7 +98,7 @@ namespace UnityEngine
 		// Calls the named method on every script of this object that has it (animation events).
 		public void SendMessage(string methodName)
 		{
-			foreach (Component c in components.ToArray()) if (c is MonoBehaviour) Engine.Call(c, methodName);
+			Engine.SendTo(this, methodName);
 		}
 
 		public static GameObject Find(string name) { return Engine.Find(name); }
