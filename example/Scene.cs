@@ -243,6 +243,8 @@ public static class Scene
 		for (int i = 0; i < 5; i++)
 			for (int j = 0; j < 5; j++)
 				if (i != 2 || j == 0 || j == 4) grid[i, j] = Tile(area, -0.5f + 0.25f * i, -1.3f - 0.25f * j, 30);
+		// one tile each side of the wall, nearer each other than 0.4: only the wall keeps them apart
+		Line(area, 30, -0.15f, -1.8f, 0.15f, -1.8f);
 		EnemyController watcher = Standing(area, "Watcher", 0.75f, -2.3f, 0.3f, 0, "Guard");
 		EnemyController patrol = Enemy(area, "Patrol", -0.5f, -1.8f, "Guard");
 		GameObject lookOut = LookAt(area, -0.75f, -2.3f, 60);

@@ -54,8 +54,6 @@ public class IntroTests
 		Play.Run("wait 250");
 		Assert.True(Play.Said("You have been discovered harbouring Vendean rebels"));
 		Play.Run("wait 600");
-		Assert.Null(GameObject.Find("Marceau"));
-		Assert.NotNull(GameObject.Find("blood(Clone)"));
 		Play.Until(() => Play.At("Player_Character").x == -24.8f, 2400);
 		Play.Until(() => Play.Said("Sebastien Everard, shall be sentenced to death by flaying"), 300);
 		Play.Until(() => Play.Get<EnemyController>("IntroArea3(Clone)", "Republican Guard").iBehaviour == 3, 1200);

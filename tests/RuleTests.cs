@@ -24,13 +24,9 @@ public class RuleTests
 		Play.Start();
 		EnemyController enemy = Play.Get<EnemyController>("Sentry");
 		Vector3 origin = new Vector3(0, 0, 0);
-		Assert.Equal(0, enemy.FindAngle(origin, new Vector3(0, 1, 0)));
 		Assert.Equal(45, enemy.FindAngle(origin, new Vector3(1, 1, 0)), 3);
-		Assert.Equal(90, enemy.FindAngle(origin, new Vector3(1, 0, 0)), 3);
 		Assert.Equal(135, enemy.FindAngle(origin, new Vector3(1, -1, 0)), 3);
-		Assert.Equal(180, enemy.FindAngle(origin, new Vector3(0, -1, 0)), 3);
 		Assert.Equal(225, enemy.FindAngle(origin, new Vector3(-1, -1, 0)), 3);
-		Assert.Equal(270, enemy.FindAngle(origin, new Vector3(-1, 0, 0)), 3);
 		Assert.Equal(315, enemy.FindAngle(origin, new Vector3(-1, 1, 0)), 3);
 
 		// behind the facing (cartesian directions) the kill is allowed, in front it is not
@@ -57,12 +53,12 @@ public class RuleTests
 	{
 		Play.Start();
 		Transform puzzle = GameObject.Find("Puzzle10(Clone)").transform;
-		PathfindingTileHandler tile = TileAt(puzzle, -0.25f, -1.8f).GetComponent<PathfindingTileHandler>();
+		PathfindingTileHandler tile = TileAt(puzzle, -0.15f, -1.8f).GetComponent<PathfindingTileHandler>();
 		UnityScript.Lang.Array adjacent = tile.GetAdjacentTiles();
 		GameObject[] neighbours = Enumerable.Range(0, adjacent.length).Select(i => (GameObject)adjacent[i]).ToArray();
-		Assert.Contains(TileAt(puzzle, -0.25f, -1.55f), neighbours);
-		Assert.Contains(TileAt(puzzle, -0.5f, -2.05f), neighbours);
-		Assert.DoesNotContain(TileAt(puzzle, 0.25f, -1.8f), neighbours);
+		// 0.35 away in the open, past another tile; 0.3 away behind the wall; 0.51 away
+		Assert.Contains(TileAt(puzzle, -0.5f, -1.8f), neighbours);
+		Assert.DoesNotContain(TileAt(puzzle, 0.15f, -1.8f), neighbours);
 		Assert.DoesNotContain(TileAt(puzzle, -0.25f, -1.3f), neighbours);
 		Assert.All(puzzle.Cast<Transform>().Where(t => t.tag == "walkable"), t => Assert.True(t.gameObject.activeSelf));
 

@@ -136,8 +136,7 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public Vector2 offset;
-		internal Vector2 center { get { return (Vector2)transform.position + offset; } }
+		internal Vector2 center { get { return transform.position; } }
 		// Enabled, on an active object in the scene
 		internal bool live { get { return enabled && gameObject.inScene && gameObject.activeInHierarchy; } }
 		bool bodyFound;
@@ -214,7 +213,6 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity); }
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, ~(1 << 2)); }
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{

@@ -260,8 +260,6 @@ namespace UnityEngine
 		{
 			if (value == null || value is string || value.GetType().IsValueType) return value;
 			if (map.TryGetValue(value, out object mapped)) return mapped;
-			if (value is Material) return new Material { color = ((Material)value).color };
-			if (value is Mesh) return new Mesh();
 			if (value is UnityScript.Lang.Array)
 			{
 				UnityScript.Lang.Array array = new UnityScript.Lang.Array();
