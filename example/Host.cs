@@ -47,20 +47,33 @@ public static class Host
 				Engine.MoveMouse(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
 				break;
 			case "skip":
-				((GameController)GameObject.Find("GameController").GetComponent(typeof(GameController))).SkipToLevel(int.Parse(argument));
+				// an error in the script is printed as the engine prints one, and the run goes on
+				try { ((GameController)GameObject.Find("GameController").GetComponent(typeof(GameController))).SkipToLevel(int.Parse(argument)); }
+				catch (Exception e) { Say("Error in GameController.SkipToLevel: " + e); }
 				break;
 			case "show": Say(Describe(argument)); break;
 			default: Say("unknown command: " + command); break;
 		}
 	}
 
+	// A name, or a path A/B/C: the first active object named A, then its children by name
 	static string Describe(string name)
 	{
-		GameObject go = GameObject.Find(name);
+		string[] path = name.Split('/');
+		GameObject go = GameObject.Find(path[0]);
+		for (int i = 1; i < path.Length && go != null; i++)
+			go = go.transform.Find(path[i]) == null ? null : go.transform.Find(path[i]).gameObject;
 		if (go == null) return name + ": not in the scene or not active";
 		string line = name + " at " + go.transform.position + (go.transform.parent == null ? "" : " in " + go.transform.parent.name);
-		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
-		if (sprite != null) line += ", sprite " + (sprite.sprite == null ? "none" : sprite.sprite.name) + (sprite.enabled ? " shown" : " hidden") + " alpha " + sprite.color.a;
+		foreach (Renderer renderer in go.GetComponents(typeof(Renderer)))
+		{
+			SpriteRenderer sprite = renderer as SpriteRenderer;
+			Color color = sprite != null ? sprite.color : renderer.material.color;
+			line += ", " + (sprite == null ? "renderer" : "sprite " + (sprite.sprite == null ? "none" : sprite.sprite.name)) + (renderer.enabled ? " shown" : " hidden")
+				+ " order " + renderer.sortingOrder + " colour " + color.r + " " + color.g + " " + color.b + " " + color.a;
+		}
+		MeshFilter mesh = go.GetComponent<MeshFilter>();
+		if (mesh != null) line += ", mesh of " + mesh.mesh.vertices.Length + " vertices";
 		Animator animator = go.GetComponent<Animator>();
 		if (animator != null) line += ", state '" + animator.state + "'";
 		TextMesh text = go.GetComponent<TextMesh>();

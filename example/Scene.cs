@@ -116,6 +116,12 @@ public static class Scene
 		handler.cinematicID = "i1";
 		handler.playerActivated = true;
 		Box(Make("shadow", area.transform, 0.6f, -0.9f, "shadow", 2), 0.3f, 0.2f);
+		// the inn's walls: the way out is the door, with room for the player beside its low blocker only when it is open
+		Wall(area, 0.35f, -1.15f, 0.1f, 1.8f);
+		Wall(area, 2.3f, -1.15f, 0.1f, 1.8f);
+		Wall(area, 1.325f, -2.05f, 2.05f, 0.1f);
+		Wall(area, 0.73f, -0.3f, 0.76f, 0.1f);
+		Wall(area, 1.795f, -0.3f, 1.01f, 0.1f);
 		return area;
 	}
 
@@ -123,7 +129,7 @@ public static class Scene
 	static GameObject IntroArea2()
 	{
 		GameObject area = Puzzle(Prefab(Make("IntroArea2", null, 0, 0)), 2);
-		EnemyController killer = Standing(area, "MarceausKiller", 2.83f, 0.128f, 0.3f, 0.15f, "Guard");
+		EnemyController killer = Standing(area, "MarceausKiller", 2.83f, 0.128f, 0.3f, 0.15f, 0, "Guard");
 		Animator animator = (Animator)killer.GetComponent(typeof(Animator));
 		foreach (string direction in new string[] { "NorthWest", "North", "NorthEast", "East", "SouthEast", "South", "SouthWest", "West" })
 		{
@@ -136,7 +142,7 @@ public static class Scene
 		((PathfindingTileHandler)shootingPoint.GetComponent(typeof(PathfindingTileHandler))).bShooting = true;
 		killer.PatrolPath2 = new GameObject[] { shootingTile, shootingPoint };
 
-		EnemyController officer = Standing(area, "Jean Babtiste", 3.23f, 0.528f, 0.3f, 0.15f, "Guard");
+		EnemyController officer = Standing(area, "Jean Babtiste", 3.23f, 0.528f, 0.3f, 0.15f, 0, "Guard");
 		Line(area, 0, 3.23f, 0.528f, 3.48f, 0.528f);
 		officer.PatrolPath2 = new GameObject[] { Tile(area, 3.73f, 0.528f, -1) };
 		return area;
@@ -145,7 +151,7 @@ public static class Scene
 	static GameObject IntroArea3()
 	{
 		GameObject area = Puzzle(Prefab(Make("IntroArea3", null, 0, 0)), 3);
-		EnemyController guard = Standing(area, "Republican Guard", 0, -1.4f, 0, -0.3f, "Guard");
+		EnemyController guard = Standing(area, "Republican Guard", 0, -1.4f, 0, -0.3f, 5, "Guard");
 		Line(area, 0, 0, -1.4f, -0.25f, -1.4f);
 		guard.PatrolPath2 = new GameObject[] { Tile(area, -0.5f, -1.4f, -1) };
 		return area;
@@ -162,7 +168,7 @@ public static class Scene
 	static GameObject Puzzle02()
 	{
 		GameObject area = Puzzle(Prefab(Make("Puzzle02", null, 0, 0)), 5);
-		Standing(area, "Republican Guard", 0, -1.4f, 0, -0.3f, "Guard");
+		Standing(area, "Republican Guard", 0, -1.4f, 0, -0.3f, 5, "Guard");
 		GameObject tileArea = Make("tileArea", area.transform, 0, 0, "tileArea");
 		Add<TileAreaHandler>(tileArea);
 		Line(tileArea, 0, -0.4f, -0.6f, -0.4f, -0.85f);
@@ -173,7 +179,7 @@ public static class Scene
 	static GameObject Puzzle03()
 	{
 		GameObject area = Puzzle(Prefab(Make("Puzzle03", null, 0, 0)), 6);
-		Standing(area, "Sentry", 0, -1.5f, 0, 0.3f, "Guard");
+		Standing(area, "Sentry", 0, -1.5f, 0, 0.3f, 1, "Guard");
 		Wall(area, 0.5f, -0.8f, 0.8f, 0.1f);
 		return area;
 	}
@@ -182,9 +188,9 @@ public static class Scene
 	static GameObject Puzzle04()
 	{
 		GameObject area = Puzzle(Prefab(Make("Puzzle04", null, 0, 0)), 7);
-		Standing(area, "Sergeant", 0, -1.4f, 0, -0.3f, "Shout");
-		Standing(area, "Soldier", 0.8f, -1.4f, 0, -0.3f, "Guard");
-		Standing(area, "Captain", -0.8f, -1.4f, 0, -0.3f, "Guard").traits = new string[] { "stubborn" };
+		Standing(area, "Sergeant", 0, -1.4f, 0, -0.3f, 5, "Shout");
+		Standing(area, "Soldier", 0.8f, -1.4f, 0, -0.3f, 5, "Guard");
+		Standing(area, "Captain", -0.8f, -1.4f, 0, -0.3f, 5, "Guard").traits = new string[] { "stubborn" };
 		Line(area, 0, -0.8f, -1.4f, -0.8f, -1.1f, -0.6f, -1.1f, -0.4f, -1.1f, -0.2f, -1.1f, 0, -1.1f, 0.2f, -1.1f, 0.4f, -1.1f, 0.6f, -1.1f, 0.8f, -1.1f, 0.8f, -1.4f);
 		return area;
 	}
@@ -193,7 +199,7 @@ public static class Scene
 	static GameObject Puzzle05()
 	{
 		GameObject area = Puzzle(Prefab(Make("Puzzle05", null, 0, 0)), 8);
-		EnemyController officer = Standing(area, "Officer", 0, -1.4f, 0, -0.3f, "Guard");
+		EnemyController officer = Standing(area, "Officer", 0, -1.4f, 0, -0.3f, 5, "Guard");
 		officer.inventory = new string[] { "key" };
 		officer.unlockDoor = Door(area, "kitchenDoor", 0.5f, 0);
 		((DoorController)officer.unlockDoor.GetComponent(typeof(DoorController))).RequiresKey = true;
@@ -204,10 +210,12 @@ public static class Scene
 	// A seductress to kill, a soldier to send away and the tiles to send him to
 	static GameObject Puzzle07()
 	{
-		GameObject area = Puzzle(Prefab(Make("Puzzle07", null, 0, 0)), 10);
-		Standing(area, "Madame", 0, -1.4f, 0, -0.3f, "Seduce");
-		Standing(area, "Soldier", 0.8f, -1.1f, 0, -0.3f, "Guard");
-		Line(area, 0, 0.8f, -1.1f, 0.8f, -0.85f, 0.8f, -0.6f);
+		// all 1.5 to the right of the puzzle's origin, which lies in the inn
+		GameObject area = Puzzle(Prefab(Make("Puzzle07", null, 0, 0)), 10, 1.5f, 0, 1, 0.5f);
+		area.transform.Find("CheckPoint").localPosition = new Vector3(1.5f, 0, 0);
+		Standing(area, "Madame", 1.5f, -1.4f, 0, -0.3f, 5, "Seduce");
+		Standing(area, "Soldier", 2.3f, -1.1f, 0, -0.3f, 5, "Guard");
+		Line(area, 0, 2.3f, -1.1f, 2.3f, -0.85f, 2.3f, -0.6f);
 		return area;
 	}
 
@@ -215,15 +223,15 @@ public static class Scene
 	static GameObject Puzzle08()
 	{
 		GameObject area = Puzzle(Prefab(Make("Puzzle08", null, 0, 0)), 11);
-		Standing(area, "Barkeep", 0, -1.4f, 0, -0.3f, "Bartender");
-		Standing(area, "Soldier", 0.8f, -1.2f, 0, -0.3f, "Guard").traits = new string[] { "lovelorn" };
+		Standing(area, "Barkeep", 0, -1.4f, 0, -0.3f, 5, "Bartender");
+		Standing(area, "Soldier", 0.8f, -1.2f, 0, -0.3f, 5, "Guard").traits = new string[] { "lovelorn" };
 		return area;
 	}
 
 	static GameObject Puzzle11()
 	{
 		GameObject area = Puzzle(Prefab(Make("Puzzle11", null, 0, 0)), 14);
-		Standing(area, "Villager", 0, -1.4f, 0, -0.3f, "Innocent");
+		Standing(area, "Villager", 0, -1.4f, 0, -0.3f, 5, "Innocent");
 		return area;
 	}
 
@@ -245,7 +253,7 @@ public static class Scene
 				if (i != 2 || j == 0 || j == 4) grid[i, j] = Tile(area, -0.5f + 0.25f * i, -1.3f - 0.25f * j, 30);
 		// one tile each side of the wall, nearer each other than 0.4: only the wall keeps them apart
 		Line(area, 30, -0.15f, -1.8f, 0.15f, -1.8f);
-		EnemyController watcher = Standing(area, "Watcher", 0.75f, -2.3f, 0.3f, 0, "Guard");
+		EnemyController watcher = Standing(area, "Watcher", 0.75f, -2.3f, 0.3f, 0, 7, "Guard");
 		EnemyController patrol = Enemy(area, "Patrol", -0.5f, -1.8f, "Guard");
 		GameObject lookOut = LookAt(area, -0.75f, -2.3f, 60);
 		((PathfindingTileHandler)lookOut.GetComponent(typeof(PathfindingTileHandler))).idleAnimation = "LeaningDrink";
@@ -289,12 +297,11 @@ public static class Scene
 		return controller;
 	}
 
-	// An enemy that stays put looking the way (lookX, lookY) points
-	static EnemyController Standing(GameObject area, string name, float x, float y, float lookX, float lookY, string type)
+	// An enemy that stays put looking the way (lookX, lookY) points, with the vision facing that way from the first frame on
+	static EnemyController Standing(GameObject area, string name, float x, float y, float lookX, float lookY, int facing, string type)
 	{
 		EnemyController enemy = Enemy(area, name, x, y, type);
-		// the facing TurnToFace gives that way, from the first frame on
-		enemy.iVisionFacing = lookY < 0 ? 5 : lookY > 0.2f ? 1 : lookY > 0 ? 0 : 7;
+		enemy.iVisionFacing = facing;
 		enemy.PatrolPath1 = new GameObject[] { LookAt(area, x + lookX, y + lookY, -1) };
 		return enemy;
 	}
@@ -307,6 +314,7 @@ public static class Scene
 		foreach (Conversation conversation in conversations)
 		{
 			conversation.person1 = friend.gameObject;
+			conversation.person2 = GameObject.Find("Player_Character");
 			friend.conversations.push(conversation);
 		}
 		friend.PatrolPath1 = new GameObject[] { Tile(area, x, y, -1) };

@@ -5,7 +5,8 @@ public class AbilityTests
 {
 	static void Click() { Play.Run("mousedown 0", "wait 1", "mouseup 0", "wait 1"); }
 
-	static Vector3 InPuzzle(string puzzle, float x, float y) { return GameObject.Find(puzzle).transform.position + new Vector3(x, y, 0); }
+	// A place given from the puzzle's CheckPoint
+	static Vector3 InPuzzle(string puzzle, float x, float y) { return GameObject.Find(puzzle).transform.Find("CheckPoint").position + new Vector3(x, y, 0); }
 
 	[Fact]
 	public void Killing()

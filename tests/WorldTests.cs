@@ -6,6 +6,13 @@ public class WorldTests
 	[Fact]
 	public void Walking()
 	{
+		// the inn's walls stop the player short of the CheckPoint beyond them
+		Play.Start();
+		Play.Begin();
+		Play.Walk("up right", 600);
+		Assert.InRange(Play.At("Player_Character").x, 2.1f, 2.3f);
+		Assert.Equal(0, Play.Player.waypointID);
+
 		Play.Skip(5);
 		Play.Until(() => Play.Said("(Press V to toggle vision indicators)"), 1500);
 		Play.Run("wait 300");
@@ -97,6 +104,7 @@ public class WorldTests
 		Assert.Equal("Try this, my own brew.", Play.Get<TextMesh>("conversationField1").text);
 		Assert.Equal(Play.At("Loup_Bartender") + new Vector3(0.13f, 0.45f, 0), Play.At("conversationBubble1"));
 		Assert.Equal(1, Play.Get<SpriteRenderer>("conversationBubble1").color.a);
+		Assert.Equal(Play.At("Player_Character") + new Vector3(0.13f, 0.45f, 0), Play.At("conversationBubble2"));
 		Assert.False(Play.Player.bMovementEnabled);
 		Play.Game.StartConversation(new Conversation { speech1 = new string[] { "Later, then." } });
 		Intro.Space(30);
