@@ -62,7 +62,10 @@ public static class Host
 		string[] path = name.Split('/');
 		GameObject go = GameObject.Find(path[0]);
 		for (int i = 1; i < path.Length && go != null; i++)
-			go = go.transform.Find(path[i]) == null ? null : go.transform.Find(path[i]).gameObject;
+		{
+			Transform child = go.transform.Find(path[i]);
+			go = child == null ? null : child.gameObject;
+		}
 		if (go == null) return name + ": not in the scene or not active";
 		string line = name + " at " + go.transform.position + (go.transform.parent == null ? "" : " in " + go.transform.parent.name);
 		foreach (Renderer renderer in go.GetComponents(typeof(Renderer)))
