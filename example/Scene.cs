@@ -191,6 +191,7 @@ public static class Scene
 		Standing(area, "Sergeant", 0, -1.4f, 0, -0.3f, 5, "Shout");
 		Standing(area, "Soldier", 0.8f, -1.4f, 0, -0.3f, 5, "Guard");
 		Standing(area, "Captain", -0.8f, -1.4f, 0, -0.3f, 5, "Guard").traits = new string[] { "stubborn" };
+		Standing(area, "Corporal", -0.4f, -1.7f, 0, -0.3f, 5, "Guard");
 		Line(area, 0, -0.8f, -1.4f, -0.8f, -1.1f, -0.6f, -1.1f, -0.4f, -1.1f, -0.2f, -1.1f, 0, -1.1f, 0.2f, -1.1f, 0.4f, -1.1f, 0.6f, -1.1f, 0.8f, -1.1f, 0.8f, -1.4f);
 		return area;
 	}

@@ -82,6 +82,8 @@ public class AbilityTests
 		Play.KillBelow();
 		Play.Run("wait 270");
 		Assert.True(Play.Player.bHasAbilitySeduce);
+		// both abilities held: F near an enemy chooses a spot only
+		Play.Player.bHasAbilityGuardShout = true;
 		Play.Walk("up right", 120);
 		Play.Press("f");
 		Assert.Equal(1, Play.Player.currentState);
@@ -127,10 +129,19 @@ public class AbilityTests
 		Play.Point(InPuzzle("Puzzle04(Clone)", -0.8f, -1.4f));
 		Click();
 		Assert.True(Play.Said("That person doesn't seem to be listening."));
+		Play.Run("wait 300");
+		Play.Point(InPuzzle("Puzzle04(Clone)", -0.4f, -1.7f));
+		Click();
+		Assert.True(Play.Said("That person can't get here."));
+		Transform soldier = GameObject.Find("Puzzle04(Clone)").transform.Find("Soldier");
+		SpriteRenderer indicator = soldier.Find("targetIndicator").GetComponent<SpriteRenderer>();
 		Play.Point(InPuzzle("Puzzle04(Clone)", 0.8f, -1.4f));
+		Play.Run("wait 1");
+		Assert.True(indicator.enabled);
+		Assert.Equal("abilityIndicator", indicator.sprite.name);
 		Click();
 		Assert.Equal(0, Play.Player.currentState);
-		Transform soldier = GameObject.Find("Puzzle04(Clone)").transform.Find("Soldier");
+		Assert.False(indicator.enabled);
 		Play.Run("wait 500");
 		Assert.True((soldier.position - Play.At("Player_Character")).magnitude < 0.05f);
 	}

@@ -25,6 +25,8 @@ public class IntroTests
 		Intro.Talk();
 		Intro.Talk();
 		Assert.Equal("I'll catch up with you a bit later, Sebastien!", ((Conversation)Friend("Didier").conversations[0]).speech1[0]);
+		Assert.StartsWith("Sebastien! That was a great night!", ((Conversation)Friend("Loup_Bartender").conversations[0]).speech1[0]);
+		Assert.Equal("Sebastien! Quite a crowd tonight.", ((Conversation)Friend("Marceau").conversations[0]).speech1[0]);
 		Play.Run("wait 480");
 		Assert.Equal(3, Friend("Marie").iBehaviour);
 

@@ -60,6 +60,8 @@ public class LevelTests
 	{
 		Play.Skip(6);
 		EnemyController sentry = Play.Get<EnemyController>("Sentry");
+		// line 132 allows an enemy without an inventory icon
+		sentry.inventoryIcon = null;
 		Assert.Equal(15, Vision("Sentry", "innerVision").vertices.Length);
 		Assert.Equal(32, Vision("Sentry", "outerVision").vertices.Length);
 		Assert.Equal(30 * 3, Vision("Sentry", "outerVision").triangles.Length);

@@ -29,17 +29,19 @@ public class RuleTests
 		Assert.Equal(225, enemy.FindAngle(origin, new Vector3(-1, -1, 0)), 3);
 		Assert.Equal(315, enemy.FindAngle(origin, new Vector3(-1, 1, 0)), 3);
 
-		// behind the facing (cartesian directions) the kill is allowed, in front it is not
+		// up to 70 degrees either side of straight behind (FindAngle's degrees) the kill is allowed, in front it is not
 		GameObject player = GameObject.Find("Player_Character");
 		Vector2 at = enemy.IsoToCart(enemy.transform.position);
-		Vector2[] facings = { new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1), new Vector2(-1, 1), new Vector2(-1, 0) };
-		for (int facing = 0; facing < facings.Length; facing++)
+		for (int facing = 0; facing < 8; facing++)
 		{
 			enemy.iVisionFacing = facing;
-			player.transform.position = enemy.CartToIso(at - facings[facing] * 0.2f);
-			Assert.True(enemy.InPlayerArc(player));
-			player.transform.position = enemy.CartToIso(at + facings[facing] * 0.2f);
-			Assert.False(enemy.InPlayerArc(player));
+			float behind = (630 - 45 * facing) % 360;
+			foreach (float angle in new float[] { behind - 70, behind, behind + 70, behind + 180 })
+			{
+				float radians = angle * Mathf.PI / 180;
+				player.transform.position = enemy.CartToIso(at + new Vector2(Mathf.Sin(radians), Mathf.Cos(radians)) * 0.2f);
+				Assert.Equal(angle != behind + 180, enemy.InPlayerArc(player));
+			}
 		}
 	}
 
@@ -94,6 +96,6 @@ public class RuleTests
 		balls[1].transform.position = new Vector3(5, 5, 0);
 		Play.Run("wait 1");
 		Assert.True(door.Find("low").GetComponent<Collider2D>().enabled);
-		Assert.Equal("closedDoorSprite", door.Find("door").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("lockedDoorSprite", door.Find("door").GetComponent<SpriteRenderer>().sprite.name);
 	}
 }

@@ -111,6 +111,7 @@ public class WorldTests
 		Assert.Equal("Just the one, Loup.", Play.Get<TextMesh>("conversationField2").text);
 		Intro.Space(30);
 		Assert.Equal("Later, then.", Play.Get<TextMesh>("conversationField1").text);
+		Assert.False(Play.Player.bMovementEnabled);
 		Intro.Space(30);
 		Assert.True(Play.Player.bMovementEnabled);
 		Assert.Equal(0, Play.Get<SpriteRenderer>("conversationBubble1").color.a);

@@ -54,8 +54,8 @@ public void OnCollisionEnter2D(Collision2D col) {
 public void OnCollisionExit2D(Collision2D col) {
     string tag = col.collider.gameObject.tag;
     if (tag == "blocker"){//if blocker
-		colliding = false;
 		iColliding -= 1;
+		colliding = iColliding > 0;
 	}
 	else if (tag == "shadow")//if shadow
 		iHidden -= 1;

@@ -41,7 +41,7 @@ public void OpenDoor(){//opens door
 }
 public void CloseDoor(){//closes when not colliding
 	transform.Find("low").GetComponent<Collider2D>().enabled = true;
-	transform.Find("door").GetComponent<SpriteRenderer>().sprite = closedDoorSprite;
+	transform.Find("door").GetComponent<SpriteRenderer>().sprite = RequiresKey ? lockedDoorSprite : closedDoorSprite;
 }
 
 public void UnlockDoor(){//unlocks door

@@ -116,6 +116,7 @@ public class Puzzle_Controller : MonoBehaviour {
 								((SpriteRenderer) child.Find("targetIndicator").GetComponent(typeof(SpriteRenderer))).sprite = abilityIndicator;
 								((SpriteRenderer) child.Find("targetIndicator").GetComponent(typeof(SpriteRenderer))).enabled = true;
 							}
+							else if (child.gameObject.tag == "enemy") ((SpriteRenderer) child.Find("targetIndicator").GetComponent(typeof(SpriteRenderer))).enabled = false;
 						}
 					}
 				}
@@ -179,6 +180,7 @@ public class Puzzle_Controller : MonoBehaviour {
 							if (child.gameObject.tag == "enemy" && checkScalarDistance(playerReference.transform.position, child.transform.position) < 0.18f) {
 								((Player_Controller) playerReference.GetComponent(typeof(Player_Controller))).bHasAbilityBartender = false;
 								((EnemyController) child.gameObject.GetComponent(typeof(EnemyController))).BecomeDrunk();
+								break;
 							}
 						}
 					}
@@ -192,11 +194,12 @@ public class Puzzle_Controller : MonoBehaviour {
 								targetingReticle = (GameObject) Instantiate(targetingReticleClass, Camera.main.ScreenToWorldPoint(Input.mousePosition), transform.rotation);
 								((GameController) GameObject.Find("GameController").GetComponent(typeof(GameController))).PauseGame();
 								((GameController) GameObject.Find("GameController").GetComponent(typeof(GameController))).DisplayUIMessage("'Left Click' wherever you want to send them!");
+								break;
 							}
 						}
 					}
 					
-					if (((Player_Controller) playerReference.GetComponent(typeof(Player_Controller))).bHasAbilityGuardShout == true) {
+					if (((Player_Controller) playerReference.GetComponent(typeof(Player_Controller))).bHasAbilityGuardShout == true && bChoosingSpot == false) {
 						bChoosingTarget = true;
 						targetingReticle = (GameObject) Instantiate(targetingReticleClass, Camera.main.ScreenToWorldPoint(Input.mousePosition), transform.rotation);
 						((GameController) GameObject.Find("GameController").GetComponent(typeof(GameController))).PauseGame();
@@ -255,17 +258,17 @@ public class Puzzle_Controller : MonoBehaviour {
 					for (int q = 0; q < traits.Length; q++)
 						if (traits[q] == "stubborn") isTargetable = false;
 					if (isTargetable == true) {
-						(GameObject.Find("targetIndicator").GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).sprite = abilityIndicator;
-						(GameObject.Find("targetIndicator").GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).enabled = true;
+						(selectedTarget.transform.Find("targetIndicator").GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).sprite = abilityIndicator;
+						(selectedTarget.transform.Find("targetIndicator").GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).enabled = true;
 					}
-					else (GameObject.Find("targetIndicator").GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).enabled = false;
+					else (selectedTarget.transform.Find("targetIndicator").GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).enabled = false;
 				}
 				
 				if (Input.GetMouseButtonDown(0)) {
 					if (selectedTarget != null) {
 						GameObject selectedSpot = SelectSpot(playerReference.transform.position);
 					
-						if (selectedSpot != null) {
+						if (selectedSpot != null && SelectSpot(selectedTarget.transform.position) != null) {
 							if (isTargetable == true) {
 								((Player_Controller) playerReference.GetComponent(typeof(Player_Controller))).bHasAbilityGuardShout = false;
 								bChoosingTarget = false;
@@ -288,7 +291,7 @@ public class Puzzle_Controller : MonoBehaviour {
 						
 								(selectedTarget.GetComponent(typeof(EnemyController)) as EnemyController).BecomeSeduced(waypoint1, waypoint2); 
 							
-								(GameObject.Find("targetIndicator").GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).enabled = false;
+								(selectedTarget.transform.Find("targetIndicator").GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).enabled = false;
 							}
 							else {
 								((GameController) GameObject.Find("GameController").GetComponent(typeof(GameController))).DisplayUIMessage("That person doesn't seem to be listening.");
@@ -433,6 +436,7 @@ public class Puzzle_Controller : MonoBehaviour {
 						(enemy.transform.Find("ViewVector").GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).enabled = true;
 					}
 				}
+				else (enemy.transform.Find("ViewVector").GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).enabled = true;
 			}
 		}
 	}

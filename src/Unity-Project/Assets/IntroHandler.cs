@@ -345,7 +345,7 @@ public class IntroHandler : MonoBehaviour  {
 				
 				//Loup speaks to player
 				newConv.speech1[0] = "Sebastien! That was a great night! \nYour Inn has really come together. \nI bet you and Liz are so proud.";
-				GameObject.Find("Marceau").GetComponent<EnemyController>().conversations[0] = newConv;
+				GameObject.Find("Loup_Bartender").GetComponent<EnemyController>().conversations[0] = newConv;
 				
 				
 			}

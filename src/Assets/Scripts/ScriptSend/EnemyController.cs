@@ -159,9 +159,12 @@ public partial class EnemyController : MonoBehaviour
                 Vector3 statusPosition = statusIcon.transform.position;
                 statusPosition.z = -8;
                 statusIcon.transform.position = statusPosition;
-                Vector3 inventoryPosition = inventoryIcon.transform.position;
-                inventoryPosition.z = -8;
-                inventoryIcon.transform.position = inventoryPosition;
+                if(inventoryIcon != null)
+                {
+                    Vector3 inventoryPosition = inventoryIcon.transform.position;
+                    inventoryPosition.z = -8;
+                    inventoryIcon.transform.position = inventoryPosition;
+                }
                 if(bKnockedOut == false && bFriend == false)
                 {
                     if(bShowingVectors == true)
@@ -311,17 +314,17 @@ public partial class EnemyController : MonoBehaviour
                 break;
             case 5:
                
-                if (!(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) <= 45 - fOuterVisionWidth / 2) && !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 45 + fOuterVisionWidth / 2))
+                if (FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) > 405 - fOuterVisionWidth / 2 || !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 45 + fOuterVisionWidth / 2))
                     return true;
                 break;
             case 6:
                 
-                if (!(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) <= 0 - fOuterVisionWidth / 2) && !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 0 + fOuterVisionWidth / 2))
+                if (FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) > 360 - fOuterVisionWidth / 2 || !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 0 + fOuterVisionWidth / 2))
                     return true;
                 break;
             case 7:
                 
-                if (!(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) <= 315 - fOuterVisionWidth / 2) && !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 315 + fOuterVisionWidth / 2))
+                if (FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) > 315 - fOuterVisionWidth / 2 || !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= fOuterVisionWidth / 2 - 45))
                     return true;
                 break;
             case 0:

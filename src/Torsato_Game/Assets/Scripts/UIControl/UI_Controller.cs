@@ -15,6 +15,7 @@ public class UI_Controller : MonoBehaviour {
 	bool conversationFocus;
 	public bool conversationShowing;
 	UnityScript.Lang.Array conversationBuffer;
+	UnityScript.Lang.Array lockMovementBuffer;
 	bool conversationBusy;
 	bool conversationTextAppearing;
 	bool conversationTextShowing;
@@ -64,6 +65,7 @@ public class UI_Controller : MonoBehaviour {
 		backing2Color.a = backing2Alpha;
 		((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backing2Color;
 		conversationBuffer = new UnityScript.Lang.Array();
+		lockMovementBuffer = new UnityScript.Lang.Array();
 		MessageBuffer = new UnityScript.Lang.Array();
 		var bloodScale = UIBlood.transform.localScale;
 		var bloodScaleY = 0;
@@ -200,7 +202,10 @@ public class UI_Controller : MonoBehaviour {
 			}
 			conversationShowing = true;
 			conversationTextAppearing = true;
-		} else conversationBuffer.Push(newConversation);
+		} else {
+			conversationBuffer.Push(newConversation);
+			lockMovementBuffer.Push(lockMovement);
+		}
 	}
 	void HandleConversation() {
 		var trueValue = true;
@@ -296,8 +301,9 @@ public class UI_Controller : MonoBehaviour {
 				((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
 			}
 			if (conversationBuffer.length > 0) {
-				_this.ShowConversation((Conversation)Boo.Lang.Runtime.RuntimeServices.Coerce(conversationBuffer[0], typeof(Conversation)), false);
+				_this.ShowConversation((Conversation)Boo.Lang.Runtime.RuntimeServices.Coerce(conversationBuffer[0], typeof(Conversation)), (bool)lockMovementBuffer[0]);
 				conversationBuffer.RemoveAt(0);
+				lockMovementBuffer.RemoveAt(0);
 			}
 		}
 	}
