@@ -60,7 +60,7 @@ public class LevelTests
 	{
 		Play.Skip(6);
 		EnemyController sentry = Play.Get<EnemyController>("Sentry");
-		// line 132 allows an enemy without an inventory icon
+		// an enemy may have no inventory icon (Update checks for one before updating its sprites)
 		sentry.inventoryIcon = null;
 		Assert.Equal(15, Vision("Sentry", "innerVision").vertices.Length);
 		Assert.Equal(32, Vision("Sentry", "outerVision").vertices.Length);

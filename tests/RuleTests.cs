@@ -38,7 +38,7 @@ public class RuleTests
 			float behind = (630 - 45 * facing) % 360;
 			foreach (float angle in new float[] { behind - 70, behind, behind + 70, behind + 180 })
 			{
-				float radians = angle * Mathf.PI / 180;
+				float radians = angle * Mathf.Deg2Rad;
 				player.transform.position = enemy.CartToIso(at + new Vector2(Mathf.Sin(radians), Mathf.Cos(radians)) * 0.2f);
 				Assert.Equal(angle != behind + 180, enemy.InPlayerArc(player));
 			}

@@ -267,8 +267,9 @@ public class Puzzle_Controller : MonoBehaviour {
 				if (Input.GetMouseButtonDown(0)) {
 					if (selectedTarget != null) {
 						GameObject selectedSpot = SelectSpot(playerReference.transform.position);
+						GameObject targetSpot = SelectSpot(selectedTarget.transform.position);
 					
-						if (selectedSpot != null && SelectSpot(selectedTarget.transform.position) != null) {
+						if (selectedSpot != null && targetSpot != null) {
 							if (isTargetable == true) {
 								((Player_Controller) playerReference.GetComponent(typeof(Player_Controller))).bHasAbilityGuardShout = false;
 								bChoosingTarget = false;
@@ -281,7 +282,7 @@ public class Puzzle_Controller : MonoBehaviour {
 								(waypoint1.GetComponent(typeof(PathfindingTileHandler)) as PathfindingTileHandler).iWaitTime = 600;
 								waypoint1.transform.parent = this.gameObject.transform;
 						
-								GameObject waypoint2 = (GameObject) Instantiate(waypointClass, SelectSpot(selectedTarget.transform.position).transform.position, transform.rotation);
+								GameObject waypoint2 = (GameObject) Instantiate(waypointClass, targetSpot.transform.position, transform.rotation);
 								Vector3 waypoint2Position = waypoint2.transform.position;
 								waypoint2Position.z = 0;
 								waypoint2.transform.position = waypoint2Position;
