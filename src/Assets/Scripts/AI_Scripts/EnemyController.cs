@@ -1118,9 +1118,4 @@ public partial class EnemyController : MonoBehaviour
         return (radianAngle * 180 / Mathf.PI);
     }
 
-    public virtual void Main()
-    {
-        
-    }
-
 }

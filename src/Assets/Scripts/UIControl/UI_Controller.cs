@@ -381,6 +381,4 @@ public class UI_Controller : MonoBehaviour {
 			}
 		}
 	}
-	public new virtual void Main() {
-	}
 }

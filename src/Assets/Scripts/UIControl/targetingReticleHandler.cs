@@ -11,6 +11,4 @@ public class targetingReticleHandler : MonoBehaviour {
 		transform.position = reticlePosition;
 		transform.Rotate(Vector3.back * Time.deltaTime * 30);
 	}
-	public new void Main() {
-	}
 }
