@@ -1,4 +1,4 @@
-// Stand-in for Unity's script runtime (UnityScript.Lang.Array and Boo's RuntimeServices): not Unity's code,
+// Stand-in for Unity's script runtime (UnityScript.Lang.Array): not Unity's code,
 // written from the game scripts' calls.
 using System.Collections;
 using System.Collections.Generic;
@@ -32,17 +32,5 @@ namespace UnityScript.Lang
 			return joined;
 		}
 		public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
-	}
-}
-
-namespace Boo.Lang.Runtime
-{
-	public static class RuntimeServices
-	{
-		public static object Coerce(object value, System.Type toType)
-		{
-			return value == null || toType.IsInstanceOfType(value) ? value : System.Convert.ChangeType(value, toType);
-		}
-		public static bool EqualityOperator(object lhs, object rhs) { return Equals(lhs, rhs); }
 	}
 }

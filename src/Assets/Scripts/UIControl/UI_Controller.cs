@@ -301,7 +301,7 @@ public class UI_Controller : MonoBehaviour {
 				((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
 			}
 			if (conversationBuffer.length > 0) {
-				_this.ShowConversation((Conversation)Boo.Lang.Runtime.RuntimeServices.Coerce(conversationBuffer[0], typeof(Conversation)), (bool)lockMovementBuffer[0]);
+				_this.ShowConversation((Conversation)conversationBuffer[0], (bool)lockMovementBuffer[0]);
 				conversationBuffer.RemoveAt(0);
 				lockMovementBuffer.RemoveAt(0);
 			}
@@ -310,11 +310,11 @@ public class UI_Controller : MonoBehaviour {
 	string GetNextConversationText() {
 		string nextText = null;
 		if (!conversationFocus) {
-			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(currentConversation.speech1, null) && conversationIndex1 < currentConversation.speech1.Length) {
+			if (currentConversation.speech1 != null && conversationIndex1 < currentConversation.speech1.Length) {
 				nextText = currentConversation.speech1[conversationIndex1];
 				conversationIndex1++;
 			}
-		} else if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(currentConversation.speech2, null) && conversationIndex2 < currentConversation.speech2.Length) {
+		} else if (currentConversation.speech2 != null && conversationIndex2 < currentConversation.speech2.Length) {
 			nextText = currentConversation.speech2[conversationIndex2];
 			conversationIndex2++;
 		}
@@ -374,8 +374,7 @@ public class UI_Controller : MonoBehaviour {
 		} else bMessageDisappearing = false; else {
 			bBusy = false;
 			if (MessageBuffer.length > 0) {
-				string nextMsg;
-				nextMsg = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(MessageBuffer[0], typeof(string));
+				string nextMsg = (string)MessageBuffer[0];
 				ShowMessage(nextMsg);
 				MessageBuffer.RemoveAt(0);
 			}
