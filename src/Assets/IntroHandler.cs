@@ -66,9 +66,8 @@ public class IntroHandler : MonoBehaviour  {
 	// Update is called once per frame
 	public virtual void Update () {
 		//Event handlers =====================
-		bool t = true;
 		//Marie routing
-		if (bChangingMarieRoute == t) {
+		if (bChangingMarieRoute == true) {
 			if (Time.time >= changingMarieTimer) {
 					bChangingMarieRoute = false;
 					
@@ -78,10 +77,10 @@ public class IntroHandler : MonoBehaviour  {
 		}
 		
 		//Loup routing
-		if (bLoupDrinking == t && Time.time > bLoupDrinkingTimer) {
+		if (bLoupDrinking == true && Time.time > bLoupDrinkingTimer) {
 					bLoupBlackScreenAppearing = true;
 					bLoupDrinking = false;
-		} else if (bLoupBlackScreenAppearing == t){
+		} else if (bLoupBlackScreenAppearing == true){
 			if (BlackScreen.GetComponent<SpriteRenderer>().color.a < 1){
 					float alphabg = BlackScreen.GetComponent<SpriteRenderer>().color.a + 0.05f;
 					Color colorAlpha06 = BlackScreen.GetComponent<SpriteRenderer>().color;
@@ -92,7 +91,7 @@ public class IntroHandler : MonoBehaviour  {
 				bLoupBlackScreenShowing = true;
 				bLoupDrinkingTimer = Time.time + 6;
 			}
-		} else if (bLoupBlackScreenShowing == t) {
+		} else if (bLoupBlackScreenShowing == true) {
 			if (Time.time >= bLoupDrinkingTimer) {
 				if (BlackScreen.GetComponent<SpriteRenderer>().color.a > 0) {
 						float alphabg = BlackScreen.GetComponent<SpriteRenderer>().color.a - 0.025f;
@@ -106,9 +105,9 @@ public class IntroHandler : MonoBehaviour  {
 				}
 
 			}
-		} else if (bLoupRecovering == t) {
+		} else if (bLoupRecovering == true) {
 			if (Time.time >= bLoupDrinkingTimer) {
-				if (spokenToMarceau == t && spokenToMarie == t && spokenToDidier == t && spokenToLoup == t)
+				if (spokenToMarceau == true && spokenToMarie == true && spokenToDidier == true && spokenToLoup == true)
 					AllSpokenTo();
 				
 				bLoupRecovering = false;
@@ -116,7 +115,7 @@ public class IntroHandler : MonoBehaviour  {
 		}
 		
 		//Marceau routing
-		if (bChangingMarceauRoute == t) {
+		if (bChangingMarceauRoute == true) {
 			if (Time.time >= changingMarceauTimer) {
 					bChangingMarceauRoute = false;
 					
@@ -126,10 +125,10 @@ public class IntroHandler : MonoBehaviour  {
 		}
 		
 		//Cinematic I1 ==============
-		if (bI1 == t) {
+		if (bI1 == true) {
 			//Hide the player
-			if (bBlackScreenAppearing == t) {
-				if (BlackScreenFinishedAppearing(0.05f) == t) {
+			if (bBlackScreenAppearing == true) {
+				if (BlackScreenFinishedAppearing(0.05f) == true) {
 					bBlackScreenAppearing = false;
 					bBlackScreenShowing = true;
 					fBlackScreenTimer = Time.time + 3;
@@ -140,9 +139,9 @@ public class IntroHandler : MonoBehaviour  {
 					GameObject.Find ("GameController").GetComponent<GameController>().bCameraLocked = true;
 					GameObject.Find ("GameController").GetComponent<GameController>().SetWaypoint(2);
 				}
-			} else if (bBlackScreenShowing == t) {	
+			} else if (bBlackScreenShowing == true) {	
 				if (Time.time >= fBlackScreenTimer) {
-					if (BlackScreenFinishedDisappearing(0.025f) == t) {
+					if (BlackScreenFinishedDisappearing(0.025f) == true) {
 						bI1Shooting = true;
 						
 						bBlackScreenShowing = false;
@@ -164,7 +163,7 @@ public class IntroHandler : MonoBehaviour  {
 						GameObject.Find ("MarceausKiller").GetComponent<EnemyController>().ChangeBehaviour(3);
 					}
 				}
-			} else if (bI1Shooting == t) {
+			} else if (bI1Shooting == true) {
 				if (Time.time >= I1Timer) {
 					bI1Shooting = false;
 					GameObject.Find ("Jean Babtiste").GetComponent<EnemyController>().ChangeBehaviour(3);
@@ -188,10 +187,10 @@ public class IntroHandler : MonoBehaviour  {
 		}
 		
 		//Cinematic I2 ==================================
-		if (bI2 == t) {
+		if (bI2 == true) {
 			//Player gets hidden, and gets moved to blacksmith
-			if (bBlackScreenAppearing == t) {
-				if (BlackScreenFinishedAppearing(0.05f) == t) {
+			if (bBlackScreenAppearing == true) {
+				if (BlackScreenFinishedAppearing(0.05f) == true) {
 					bBlackScreenAppearing = false;
 					bBlackScreenShowing = true;
 					fBlackScreenTimer = Time.time + 3;
@@ -199,9 +198,9 @@ public class IntroHandler : MonoBehaviour  {
 					GameObject.Find ("Player_Character").GetComponent<Player_Controller>().ChangeSprite("FrontLeft");
 					GameObject.Find ("GameController").GetComponent<GameController>().SetWaypoint(2);
 				}
-			} else if (bBlackScreenShowing == t) {
+			} else if (bBlackScreenShowing == true) {
 				if (Time.time >= fBlackScreenTimer) {
-					if (BlackScreenFinishedDisappearing(0.025f) == t) {
+					if (BlackScreenFinishedDisappearing(0.025f) == true) {
 						bBlackScreenShowing = false;
 						//End scene conversation
 						Conversation enemySpeaks = new Conversation();
@@ -219,7 +218,7 @@ public class IntroHandler : MonoBehaviour  {
 					}
 					
 				}
-			} else if (bI2Skinning == t) {
+			} else if (bI2Skinning == true) {
 				if (Time.time >= I1Timer) {
 					bI2Skinning = false;
 					bI3 = true;
@@ -237,14 +236,14 @@ public class IntroHandler : MonoBehaviour  {
 		}
 		
 		//Cinematic I3 ==================================
-		else if (bI3 == t) {
+		else if (bI3 == true) {
 			//Gamestart
-			if (bBlackScreenAppearing == t) {
+			if (bBlackScreenAppearing == true) {
 				if (BlackScreenFinishedAppearing(0.004f) == true) {
 					bBlackScreenShowing = true;
 					bBlackScreenAppearing = false;
 				}
-			} else if (bBlackScreenShowing == t) {
+			} else if (bBlackScreenShowing == true) {
 				if (title.GetComponent<SpriteRenderer>().color.a < 1){
 					float tmp_alpha = title.GetComponent<SpriteRenderer>().color.a + 0.001f;
 					Color tmp_colorAlpha = title.GetComponent<SpriteRenderer>().color;
@@ -262,7 +261,7 @@ public class IntroHandler : MonoBehaviour  {
 					Color colorAlpha_tmp = title.GetComponent<SpriteRenderer>().color;
 					colorAlpha_tmp.a = alpha_tmp;
 					title.GetComponent<SpriteRenderer>().color = colorAlpha_tmp;
-				if (BlackScreenFinishedDisappearing(0.025f) == t) {
+				if (BlackScreenFinishedDisappearing(0.025f) == true) {
 					bI3 = false;
 					GameObject.Find ("Player_Character").GetComponent<Player_Controller>().bMovementLocked = false;
 					GameObject.Find ("Player_Character").GetComponent<Player_Controller>().bMovementEnabled = true;
@@ -312,20 +311,19 @@ public class IntroHandler : MonoBehaviour  {
 	}
 	
 	public virtual void SpokenTo(string name) {
-		bool t = true;
 		switch (name) {
 		case "Marceau" : //Marceau handles flow control
-			if (allSpokenTo == t) {
+			if (allSpokenTo == true) {
 				bChangingMarceauRoute = true;
 				changingMarceauTimer = Time.time + 8;
 			}
-			this.spokenToMarceau = t;
+			this.spokenToMarceau = true;
 			break;
 		case "Marie" :
-			if (spokenToMarie == t) {
+			if (spokenToMarie == true) {
 				bChangingMarieRoute = true;
 				changingMarieTimer = Time.time + 8;
-				spokenToDidier = t;
+				spokenToDidier = true;
 				
 				//Marie speaks alone. When did Didier leave?
 				Conversation newConv1 = new Conversation();
@@ -349,26 +347,26 @@ public class IntroHandler : MonoBehaviour  {
 				
 				
 			}
-			this.spokenToMarie = t;
+			this.spokenToMarie = true;
 			break;
 		case "Didier" :
-			this.spokenToDidier = t;
+			this.spokenToDidier = true;
 			break;
 		case "Loup" :
-			if (spokenToLoup == t) {
-				bLoupDrinking = t;
+			if (spokenToLoup == true) {
+				bLoupDrinking = true;
 				bLoupDrinkingTimer = Time.time + 15;
-				GameObject.Find ("Player_Character").GetComponent<Player_Controller>().bMovementLocked = t;
+				GameObject.Find ("Player_Character").GetComponent<Player_Controller>().bMovementLocked = true;
 			}
-			this.spokenToLoup = t;
+			this.spokenToLoup = true;
 			break;
 		}
 		
 		
 		
-		if (spokenToMarceau == t && spokenToMarie == t && spokenToDidier == t && spokenToLoup == t && allSpokenTo == false)  {
+		if (spokenToMarceau == true && spokenToMarie == true && spokenToDidier == true && spokenToLoup == true && allSpokenTo == false)  {
 			AllSpokenTo();
-			allSpokenTo = t;
+			allSpokenTo = true;
 		}
 	}
 	

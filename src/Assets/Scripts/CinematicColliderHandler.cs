@@ -5,8 +5,7 @@ public class CinematicColliderHandler :MonoBehaviour{
 public string cinematicID;
 public bool playerActivated;
 public void OnCollisionEnter2D(Collision2D col) {
-    var value = true;
-    if (playerActivated == value){//if player activates it
+    if (playerActivated == true){//if player activates it
     	if (col.collider.gameObject.tag == "Player")
     		Activate();
     }

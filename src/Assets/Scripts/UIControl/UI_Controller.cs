@@ -95,10 +95,9 @@ public class UI_Controller : MonoBehaviour {
 		((Renderer)((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer)))).sortingOrder = 100;
 	}
 	public virtual void Update() {
-		var _this = this;
 		if (currentState == 0) {
 			HandleBlood();
-			_this.HandleConversation();
+			HandleConversation();
 		}
 		HandleMessages();
 	}
@@ -128,12 +127,10 @@ public class UI_Controller : MonoBehaviour {
 		if (disguise == "guard") ((SpriteRenderer)transform.Find("UISkin").GetComponent(typeof(SpriteRenderer))).sprite = republicanSkin;
 	}
 	public virtual void Visibility(bool open) {
-		var trueValue = true;
-		if (open == trueValue) ((SpriteRenderer)UIEye.GetComponent(typeof(SpriteRenderer))).sprite = OpenEye; else ((SpriteRenderer)UIEye.GetComponent(typeof(SpriteRenderer))).sprite = ClosedEye;
+		if (open == true) ((SpriteRenderer)UIEye.GetComponent(typeof(SpriteRenderer))).sprite = OpenEye; else ((SpriteRenderer)UIEye.GetComponent(typeof(SpriteRenderer))).sprite = ClosedEye;
 	}
 	public virtual void SkipMessage() {
-		var trueValue = true;
-		if (!conversationFocus) if (conversationTextAppearing == trueValue) {
+		if (!conversationFocus) if (conversationTextAppearing == true) {
 			var fieldAlpha = 0.995f;
 			var fieldColor = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
 			fieldColor.a = fieldAlpha;
@@ -151,7 +148,7 @@ public class UI_Controller : MonoBehaviour {
 			var backingColor = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color;
 			backingColor.a = backingAlpha;
 			((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backingColor;
-		} else if (conversationTextAppearing == trueValue) {
+		} else if (conversationTextAppearing == true) {
 			var fieldAlpha = 0.995f;
 			var fieldColor = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color;
 			fieldColor.a = fieldAlpha;
@@ -173,7 +170,6 @@ public class UI_Controller : MonoBehaviour {
 		conversationTextTime = Time.time;
 	}
 	public virtual void ShowConversation(Conversation newConversation, bool lockMovement) {
-		var trueValue = true;
 		if (!conversationShowing) {
 			if (newConversation.person1 != null) conversationBubble1.transform.position = newConversation.person1.transform.position + (Vector3) new Vector2(0.13f, 0.45f);
 			if (newConversation.person2 != null) conversationBubble2.transform.position = newConversation.person2.transform.position + (Vector3) new Vector2(0.13f, 0.45f);
@@ -185,7 +181,7 @@ public class UI_Controller : MonoBehaviour {
 			var bubble2Color = ((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color;
 			bubble2Color.a = bubble2Alpha;
 			((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
-			if (lockMovement == trueValue) ((Player_Controller)GameObject.Find("Player_Character").GetComponent(typeof(Player_Controller))).bMovementEnabled = false;
+			if (lockMovement == true) ((Player_Controller)GameObject.Find("Player_Character").GetComponent(typeof(Player_Controller))).bMovementEnabled = false;
 			currentConversation = newConversation;
 			conversationIndex1 = 0;
 			conversationIndex2 = 0;
@@ -208,9 +204,7 @@ public class UI_Controller : MonoBehaviour {
 		}
 	}
 	void HandleConversation() {
-		var trueValue = true;
-		var _this = this;
-		if (conversationShowing == trueValue) if (conversationTextAppearing == trueValue) if (!conversationFocus) if (!(((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color.a >= 1)) {
+		if (conversationShowing == true) if (conversationTextAppearing == true) if (!conversationFocus) if (!(((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color.a >= 1)) {
 			var fieldAlpha = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
 			var fieldColor = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
 			fieldColor.a = fieldAlpha;
@@ -236,7 +230,7 @@ public class UI_Controller : MonoBehaviour {
 			conversationTextShowing = true;
 			conversationTextAppearing = false;
 			conversationTextTime = Time.time + 8;
-		} else if (conversationTextShowing == trueValue) {
+		} else if (conversationTextShowing == true) {
 			if (!(Time.time < conversationTextTime)) conversationTextShowing = false;
 		} else {
 			string nextText = null;
@@ -251,7 +245,7 @@ public class UI_Controller : MonoBehaviour {
 				((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backingColor;
 			} else {
 				conversationFocus = true;
-				nextText = _this.GetNextConversationText();
+				nextText = GetNextConversationText();
 				if (nextText != null) {
 					((TextMesh)conversationField2.GetComponent(typeof(TextMesh))).text = nextText;
 					((TextMesh)conversationBacking2.GetComponent(typeof(TextMesh))).text = nextText;
@@ -271,7 +265,7 @@ public class UI_Controller : MonoBehaviour {
 				((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backingColor;
 			} else {
 				conversationFocus = false;
-				nextText = _this.GetNextConversationText();
+				nextText = GetNextConversationText();
 				if (nextText != null) {
 					((TextMesh)conversationField1.GetComponent(typeof(TextMesh))).text = nextText;
 					((TextMesh)conversationBacking1.GetComponent(typeof(TextMesh))).text = nextText;
@@ -301,7 +295,7 @@ public class UI_Controller : MonoBehaviour {
 				((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
 			}
 			if (conversationBuffer.length > 0) {
-				_this.ShowConversation((Conversation)conversationBuffer[0], (bool)lockMovementBuffer[0]);
+				ShowConversation((Conversation)conversationBuffer[0], (bool)lockMovementBuffer[0]);
 				conversationBuffer.RemoveAt(0);
 				lockMovementBuffer.RemoveAt(0);
 			}
@@ -329,8 +323,7 @@ public class UI_Controller : MonoBehaviour {
 		} else if (text != "I don't need to go back that way..." && text != "That person doesn't seem to be listening." && text != "That person can't get here." && text != "Select a lower-ranking person to call over." && text != "Cannot send someone there." && text != "(You can press Escape to cancel)") MessageBuffer.push(text);
 	}
 	public virtual void HandleBlood() {
-		var trueValue = true;
-		if (bDisguised == trueValue && !(Time.time < bBloodTimer)) {
+		if (bDisguised == true && !(Time.time < bBloodTimer)) {
 			var bloodScaleY = UIBlood.transform.localScale.y - 0.1f;
 			var bloodScale = UIBlood.transform.localScale;
 			bloodScale.y = bloodScaleY;
@@ -343,8 +336,7 @@ public class UI_Controller : MonoBehaviour {
 		}
 	}
 	public virtual void HandleMessages() {
-		var trueValue = true;
-		if (bMessageAppearing == trueValue) if (!(((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a >= 1)) {
+		if (bMessageAppearing == true) if (!(((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a >= 1)) {
 			var fieldAlpha = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
 			var fieldColor = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color;
 			fieldColor.a = fieldAlpha;
@@ -357,12 +349,12 @@ public class UI_Controller : MonoBehaviour {
 			bMessageAppearing = false;
 			bMessageShowing = true;
 			bMessageTime = Time.time + 4;
-		} else if (bMessageShowing == trueValue) {
+		} else if (bMessageShowing == true) {
 			if (!(Time.time < bMessageTime)) {
 				bMessageDisappearing = true;
 				bMessageShowing = false;
 			}
-		} else if (bMessageDisappearing == trueValue) if (!(((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a <= 0)) {
+		} else if (bMessageDisappearing == true) if (!(((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a <= 0)) {
 			var fieldAlpha = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a - 0.05f;
 			var fieldColor = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color;
 			fieldColor.a = fieldAlpha;
