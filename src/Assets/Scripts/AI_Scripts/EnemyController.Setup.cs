@@ -5,8 +5,8 @@ public partial class EnemyController : MonoBehaviour
     // Called by Puzzle_Controller.StartPuzzle for each enemy of the puzzle that starts
     public virtual void Setup()
     {
-        parentPuzzle = ((Transform)transform).parent.gameObject;
-        Vector2 pos = IsoToCart(new Vector2(((Transform)transform).position.x, ((Transform)transform).position.y));
+        parentPuzzle = transform.parent.gameObject;
+        Vector2 pos = IsoToCart(new Vector2(transform.position.x, transform.position.y));
         xPos = pos.x;
         yPos = pos.y;
         innerMesh = CreateVisionMesh("innerVision");

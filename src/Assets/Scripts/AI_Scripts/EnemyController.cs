@@ -212,14 +212,14 @@ public partial class EnemyController : MonoBehaviour
 
     public virtual void CheckVisionCollision()
     {
-        Vector3 playerPosition = ((Transform)GameObject.Find("Player_Character").transform).position;
-        if(((bool)((playerPosition - ((Transform)transform).position).magnitude < fInnerVisionRadius)))
-            if (((bool)((playerPosition - ((Transform)transform).position).magnitude > -(fInnerVisionRadius))))
+        Vector3 playerPosition = GameObject.Find("Player_Character").transform.position;
+        if((playerPosition - transform.position).magnitude < fInnerVisionRadius)
+            if ((playerPosition - transform.position).magnitude > -(fInnerVisionRadius))
                 CheckPlayerInArc(true);
 
-        float pAngle = FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition));
-        if(((bool)((IsoToCart((Vector2)playerPosition) - IsoToCart((Vector2)((Transform)transform).position)).magnitude < fOuterVisionRadius)))
-		if (((bool)((IsoToCart((Vector2)playerPosition) - IsoToCart((Vector2)((Transform)transform).position)).magnitude > -(fOuterVisionRadius))))
+        float pAngle = FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition));
+        if((IsoToCart(playerPosition) - IsoToCart(transform.position)).magnitude < fOuterVisionRadius)
+		if ((IsoToCart(playerPosition) - IsoToCart(transform.position)).magnitude > -(fOuterVisionRadius))
 			{
                 switch (iVisionFacing)
                 {
@@ -261,12 +261,12 @@ public partial class EnemyController : MonoBehaviour
 
     public virtual void CheckPlayerInArc(bool inner)
     {
-        Vector3 playerPosition = ((Transform)GameObject.Find("Player_Character").transform).position;
+        Vector3 playerPosition = GameObject.Find("Player_Character").transform.position;
         RaycastHit2D weaponCollision = default(RaycastHit2D);
-        int layerMask = 1 << (((int)(LayerMask.NameToLayer("VisionBlockers"))) & 31);
+        int layerMask = 1 << LayerMask.NameToLayer("VisionBlockers");
         if (inner == true)
         {
-            weaponCollision = (RaycastHit2D)Physics2D.Raycast(new Vector2(((Transform)transform).position.x, ((Transform)transform).position.y), new Vector2((playerPosition - ((Transform)transform).position).x, (playerPosition - ((Transform)transform).position).y), fInnerVisionRadius, layerMask);
+            weaponCollision = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y), new Vector2((playerPosition - transform.position).x, (playerPosition - transform.position).y), fInnerVisionRadius, layerMask);
             if (weaponCollision.collider == null)
             {
                 PlayerSpotted();
@@ -277,7 +277,7 @@ public partial class EnemyController : MonoBehaviour
         else
         {
           
-            weaponCollision = (RaycastHit2D)Physics2D.Raycast(new Vector2(((Transform)transform).position.x, ((Transform)transform).position.y), new Vector2((playerPosition - ((Transform)transform).position).x, (playerPosition - ((Transform)transform).position).y), fOuterVisionRadius, layerMask);
+            weaponCollision = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y), new Vector2((playerPosition - transform.position).x, (playerPosition - transform.position).y), fOuterVisionRadius, layerMask);
             if (weaponCollision.collider == null)
 	        {
 	            PlayerSpotted();
@@ -289,47 +289,47 @@ public partial class EnemyController : MonoBehaviour
 
     public virtual bool InPlayerArc(GameObject playerObject)
     {
-        Vector3 playerPosition = ((Transform)playerObject.transform).position;
+        Vector3 playerPosition = playerObject.transform.position;
         switch (iVisionFacing)
         {
             case 1:
                 
-                if (!(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) <= 225 - fOuterVisionWidth / 2) && !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 225 + fOuterVisionWidth / 2))
+                if (!(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) <= 225 - fOuterVisionWidth / 2) && !(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) >= 225 + fOuterVisionWidth / 2))
                     return true;
                 break;
             case 2:
                 
-                if (!(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) <= 180 - fOuterVisionWidth / 2) && !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 180 + fOuterVisionWidth / 2))
+                if (!(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) <= 180 - fOuterVisionWidth / 2) && !(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) >= 180 + fOuterVisionWidth / 2))
                     return true;
                 break;
             case 3:
                 
-                if (!(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) <= 135 - fOuterVisionWidth / 2) && !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 135 + fOuterVisionWidth / 2))
+                if (!(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) <= 135 - fOuterVisionWidth / 2) && !(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) >= 135 + fOuterVisionWidth / 2))
                     return true;
                 break;
             case 4:
                 
-                if (!(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) <= 90 - fOuterVisionWidth / 2) && !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 90 + fOuterVisionWidth / 2))
+                if (!(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) <= 90 - fOuterVisionWidth / 2) && !(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) >= 90 + fOuterVisionWidth / 2))
                     return true;
                 break;
             case 5:
                
-                if (FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) > 405 - fOuterVisionWidth / 2 || !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 45 + fOuterVisionWidth / 2))
+                if (FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) > 405 - fOuterVisionWidth / 2 || !(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) >= 45 + fOuterVisionWidth / 2))
                     return true;
                 break;
             case 6:
                 
-                if (FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) > 360 - fOuterVisionWidth / 2 || !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 0 + fOuterVisionWidth / 2))
+                if (FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) > 360 - fOuterVisionWidth / 2 || !(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) >= 0 + fOuterVisionWidth / 2))
                     return true;
                 break;
             case 7:
                 
-                if (FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) > 315 - fOuterVisionWidth / 2 || !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= fOuterVisionWidth / 2 - 45))
+                if (FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) > 315 - fOuterVisionWidth / 2 || !(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) >= fOuterVisionWidth / 2 - 45))
                     return true;
                 break;
             case 0:
                 
-                if (!(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) <= 270 - fOuterVisionWidth / 2) && !(FindAngle((Vector3)IsoToCart((Vector2)((Transform)transform).position), (Vector3)IsoToCart((Vector2)playerPosition)) >= 270 + fOuterVisionWidth / 2))
+                if (!(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) <= 270 - fOuterVisionWidth / 2) && !(FindAngle(IsoToCart(transform.position), IsoToCart(playerPosition)) >= 270 + fOuterVisionWidth / 2))
                     return true;
                 break;
         }
@@ -358,7 +358,7 @@ public partial class EnemyController : MonoBehaviour
     public virtual void PlayerSpotted()
     {
 	    if(((Player_Controller)GameObject.Find("Player_Character").GetComponent(typeof(Player_Controller))).bDisguised == false)
-   	    	((CollisionBallHandler)((Transform)GameObject.Find("Player_Character").transform.Find("CollisionBall")).GetComponent(typeof(CollisionBallHandler))).iVisible = 1;
+   	    	((CollisionBallHandler)GameObject.Find("Player_Character").transform.Find("CollisionBall").GetComponent(typeof(CollisionBallHandler))).iVisible = 1;
     }
 
     public virtual void BecomeKnockedOut()
@@ -368,7 +368,7 @@ public partial class EnemyController : MonoBehaviour
         knockedOutTimer = Time.time + 15;
         ((SpriteRenderer)GetComponent(typeof(SpriteRenderer))).sprite = spriteKnockedOut;
         ((SpriteRenderer)statusIcon.GetComponent(typeof(SpriteRenderer))).sprite = sleepIconSprite;
-        ((Renderer)((SpriteRenderer)statusIcon.GetComponent(typeof(SpriteRenderer)))).enabled = true;
+        ((SpriteRenderer)statusIcon.GetComponent(typeof(SpriteRenderer))).enabled = true;
         if(outerMesh != null && outerMesh.GetComponent(typeof(MeshFilter)) != null)
         {
             ((MeshFilter)outerMesh.GetComponent(typeof(MeshFilter))).mesh.Clear();
@@ -380,13 +380,13 @@ public partial class EnemyController : MonoBehaviour
     {
         bEnabled = true;
         bKnockedOut = false;
-        ((Renderer)((SpriteRenderer)statusIcon.GetComponent(typeof(SpriteRenderer)))).enabled = false;
+        ((SpriteRenderer)statusIcon.GetComponent(typeof(SpriteRenderer))).enabled = false;
         for(int i = 0; i < traits.Length; i++)
         {
 	        if(traits[i] == "lovelorn")
 	        {
 	            ((SpriteRenderer)statusIcon.GetComponent(typeof(SpriteRenderer))).sprite = lovelornIconSprite;
-	            ((Renderer)((SpriteRenderer)statusIcon.GetComponent(typeof(SpriteRenderer)))).enabled = true;
+	            ((SpriteRenderer)statusIcon.GetComponent(typeof(SpriteRenderer))).enabled = true;
 	        }
         }
         
@@ -394,7 +394,7 @@ public partial class EnemyController : MonoBehaviour
         if(sType == "Seduce")
         {
             ((SpriteRenderer)statusIcon.GetComponent(typeof(SpriteRenderer))).sprite = seduceIconSprite;
-            ((Renderer)((SpriteRenderer)statusIcon.GetComponent(typeof(SpriteRenderer)))).enabled = true;
+            ((SpriteRenderer)statusIcon.GetComponent(typeof(SpriteRenderer))).enabled = true;
         }
 
     }
@@ -421,25 +421,25 @@ public partial class EnemyController : MonoBehaviour
         RaycastHit2D weaponCollision = default(RaycastHit2D);
         Vector3 dir = default(Vector3);
         float distance = default(float);
-        int layerMask = 1 << (((int)(LayerMask.NameToLayer("VisionBlockers"))) & 31);
+        int layerMask = 1 << LayerMask.NameToLayer("VisionBlockers");
         float angle = 0;
         UnityScript.Lang.Array innerShape = new UnityScript.Lang.Array();
-        innerShape.Push(new Vector3(((Transform)transform).position.x, ((Transform)transform).position.y, (float)0));
+        innerShape.Push(new Vector3(transform.position.x, transform.position.y, 0));
         for (int i = 0; i < iNumberOfAngles; i++) {
-            collisionPoint = new Vector3((float)0, (float)0, (float)0);
-            isoPoint = new Vector3((float)0, (float)0, (float)0);
-            isoPoint.x = IsoToCart(new Vector2(((Transform)transform).position.x, ((Transform)transform).position.y)).x;
-            isoPoint.y = IsoToCart(new Vector2(((Transform)transform).position.x, ((Transform)transform).position.y)).y;
+            collisionPoint = new Vector3(0, 0, 0);
+            isoPoint = new Vector3(0, 0, 0);
+            isoPoint.x = IsoToCart(new Vector2(transform.position.x, transform.position.y)).x;
+            isoPoint.y = IsoToCart(new Vector2(transform.position.x, transform.position.y)).y;
             collisionPoint.x = isoPoint.x + fInnerVisionRadius * Mathf.Cos(angle);
             collisionPoint.y = isoPoint.y + fInnerVisionRadius * Mathf.Sin(angle);
-            cartPoint = new Vector3((float)0, (float)0, (float)0);
+            cartPoint = new Vector3(0, 0, 0);
             cartPoint.x = CartToIso(new Vector2(collisionPoint.x, collisionPoint.y)).x;
             cartPoint.y = CartToIso(new Vector2(collisionPoint.x, collisionPoint.y)).y;
-            dir = cartPoint - ((Transform)transform).position;
+            dir = cartPoint - transform.position;
             distance = dir.magnitude;
-            weaponCollision = (RaycastHit2D)Physics2D.Raycast(new Vector2(((Transform)transform).position.x, ((Transform)transform).position.y), new Vector2(dir.x, dir.y), distance, layerMask);
+            weaponCollision = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y), new Vector2(dir.x, dir.y), distance, layerMask);
             if(weaponCollision.collider != null)
-                cartPoint = (Vector3)weaponCollision.point;
+                cartPoint = weaponCollision.point;
             innerShape.Push(cartPoint);
             angle += 2 * Mathf.PI / iNumberOfAngles;
         }
@@ -450,27 +450,27 @@ public partial class EnemyController : MonoBehaviour
         UnityScript.Lang.Array outerShape = new UnityScript.Lang.Array();
 
         float facingAngle = iVisionFacing * 45 * Mathf.Deg2Rad;
-        angle = facingAngle - fOuterVisionWidth / 2 * Mathf.PI / 180;
-        outerShape.push(new Vector3(((Transform)transform).position.x, ((Transform)transform).position.y, (float)0));
+        angle = facingAngle - fOuterVisionWidth / 2 * Mathf.Deg2Rad;
+        outerShape.push(new Vector3(transform.position.x, transform.position.y, 0));
         for (int i = 0; i < iOuterNumberOfAngles + 1; i++) {
-            collisionPoint = new Vector3((float)0, (float)0, (float)0);
-            isoPoint = new Vector3((float)0, (float)0, (float)0);
-            isoPoint.x = IsoToCart(new Vector2(((Transform)transform).position.x, ((Transform)transform).position.y)).x;
-            isoPoint.y = IsoToCart(new Vector2(((Transform)transform).position.x, ((Transform)transform).position.y)).y;
+            collisionPoint = new Vector3(0, 0, 0);
+            isoPoint = new Vector3(0, 0, 0);
+            isoPoint.x = IsoToCart(new Vector2(transform.position.x, transform.position.y)).x;
+            isoPoint.y = IsoToCart(new Vector2(transform.position.x, transform.position.y)).y;
             collisionPoint.x = isoPoint.x + fOuterVisionRadius * Mathf.Cos(angle);
             collisionPoint.y = isoPoint.y + fOuterVisionRadius * Mathf.Sin(angle);
             cartPoint.x = CartToIso(new Vector2(collisionPoint.x, collisionPoint.y)).x;
             cartPoint.y = CartToIso(new Vector2(collisionPoint.x, collisionPoint.y)).y;
 
-            dir = cartPoint - ((Transform)transform).position;
+            dir = cartPoint - transform.position;
             distance = dir.magnitude;
-            weaponCollision = (RaycastHit2D)Physics2D.Raycast(new Vector2(((Transform)transform).position.x, ((Transform)transform).position.y), new Vector2(dir.x, dir.y), distance, layerMask);
+            weaponCollision = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y), new Vector2(dir.x, dir.y), distance, layerMask);
             if(weaponCollision.collider != null)
             {
-                cartPoint = (Vector3)weaponCollision.point;
+                cartPoint = weaponCollision.point;
             }
             outerShape.push(cartPoint);
-            angle += fOuterVisionWidth * Mathf.PI / 180 / iOuterNumberOfAngles;
+            angle += fOuterVisionWidth * Mathf.Deg2Rad / iOuterNumberOfAngles;
         }
         CreateOuterVision(outerShape);
 
@@ -523,10 +523,10 @@ public partial class EnemyController : MonoBehaviour
         		if(inventory[i] == "key")
         			hasKey = true;
         	}
-        	if(hasKey == true && ((Renderer)((SpriteRenderer)inventoryIcon.GetComponent(typeof(SpriteRenderer)))).enabled == false)
+        	if(hasKey == true && ((SpriteRenderer)inventoryIcon.GetComponent(typeof(SpriteRenderer))).enabled == false)
             {
                 ((SpriteRenderer)inventoryIcon.GetComponent(typeof(SpriteRenderer))).sprite = blueKeySprite;
-                ((Renderer)((SpriteRenderer)inventoryIcon.GetComponent(typeof(SpriteRenderer)))).enabled = true;
+                ((SpriteRenderer)inventoryIcon.GetComponent(typeof(SpriteRenderer))).enabled = true;
             }
     }
 
@@ -555,7 +555,7 @@ public partial class EnemyController : MonoBehaviour
     {
     	iBehaviour = prevBehaviour;
         if(shootTarget != null)
-            if(shootTarget.GetComponent(typeof(Animator)) != null && ((UnityEngine.Object)shootTarget).name != "Marceau")
+            if(shootTarget.GetComponent(typeof(Animator)) != null && shootTarget.name != "Marceau")
             {
                 ((Animator)shootTarget.GetComponent(typeof(Animator))).Play("Death");
                 shootTarget = null;
@@ -566,13 +566,13 @@ public partial class EnemyController : MonoBehaviour
                 int i = 0;
 	    		while(((Puzzle_Controller)testPuzzle.GetComponent(typeof(Puzzle_Controller))) == null)
 	    		{
-	    			if(testPuzzle.transform.parent == null || ((Transform) testPuzzle.transform.parent).gameObject == null || i > 10)
+	    			if(testPuzzle.transform.parent == null || testPuzzle.transform.parent.gameObject == null || i > 10)
 	    			{
 	    				testPuzzle = null;
 	    				break;
 	    			}
 	    				
-	    			testPuzzle = ((Transform)testPuzzle.transform.parent).gameObject;
+	    			testPuzzle = testPuzzle.transform.parent.gameObject;
                     i++;
 
 	    		}
@@ -634,8 +634,8 @@ public partial class EnemyController : MonoBehaviour
 
     public virtual void ShootAt(GameObject target)
     {
-        float adjacent = ((Transform)target.transform).position.x - ((Transform)transform).position.x;
-        float opposite = ((Transform)target.transform).position.y - ((Transform)transform).position.y;
+        float adjacent = target.transform.position.x - transform.position.x;
+        float opposite = target.transform.position.y - transform.position.y;
 
         float angle = 0;
 
@@ -654,56 +654,56 @@ public partial class EnemyController : MonoBehaviour
         if(angle < 25 || angle > 335)
         {
             //Facing the back of the game (Top right of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBack;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBack;
             UpdateAnimation("Attack NorthWest");
             TurnViewCone("up");
         }
         else if(angle > 25 && angle < 65)
         {
             //Facing the right of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackRight;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackRight;
             TurnViewCone("upright");
             UpdateAnimation("Attack North");
         }
         else if(angle > 65 && angle < 115)
         {
             //Facing towards the bottom right of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteRight;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteRight;
             TurnViewCone("right");
             UpdateAnimation("Attack NorthEast");
         }
         else if(angle > 115 && angle < 155)
         {
             //Facing towards the bottom of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontLeft;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontLeft;
             TurnViewCone("downleft");
             UpdateAnimation("Attack East");
         }
         else if(angle > 155 && angle < 205)
         {
             //Facing towards the left of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFront;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFront;
             TurnViewCone("down");
             UpdateAnimation("Attack SouthEast");
         }
         else if(angle > 205 && angle < 245)
         {
             //Facing towards the top left of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontRight;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontRight;
             TurnViewCone("downright");
             UpdateAnimation("Attack South");
         }
         else if(angle > 245 && angle < 295)
         {
             //Facing towards the right of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteLeft;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteLeft;
             TurnViewCone("left");
             UpdateAnimation("Attack SouthWest");
         }
         else if(angle > 295 && angle < 335)
         {
             //Facing the front of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackLeft;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackLeft;
             TurnViewCone("upleft");
             UpdateAnimation("Attack West");
         }
@@ -711,8 +711,8 @@ public partial class EnemyController : MonoBehaviour
 
     public virtual void TurnToFace(GameObject target)
     {
-        float adjacent = ((Transform)target.transform).position.x - ((Transform)transform).position.x;
-        float opposite = ((Transform)target.transform).position.y - ((Transform)transform).position.y;
+        float adjacent = target.transform.position.x - transform.position.x;
+        float opposite = target.transform.position.y - transform.position.y;
 
         float angle = 0;
 
@@ -731,56 +731,56 @@ public partial class EnemyController : MonoBehaviour
         if(angle < 25 || angle > 335)
         {
             //Facing the back of the game (Top right of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBack;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBack;
             UpdateAnimation("LookBackStraight");
             TurnViewCone("up");
         }
         else if(angle > 25 && angle < 65)
         {
             //Facing the right of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackRight;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackRight;
             TurnViewCone("upright");
             UpdateAnimation("LookBackRight");
         }
         else if(angle > 65 && angle < 115)
         {
             //Facing towards the bottom right of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteRight;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteRight;
             TurnViewCone("right");
             UpdateAnimation("LookRight");
         }
         else if(angle > 115 && angle < 155)
         {
             //Facing towards the bottom of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontLeft;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontLeft;
             TurnViewCone("downleft");
             UpdateAnimation("LookFrontLeft");
         }
         else if(angle > 155 && angle < 205)
         {
             //Facing towards the left of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFront;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFront;
             TurnViewCone("down");
             UpdateAnimation("LookFrontStraight");
         }
         else if(angle > 205 && angle < 245)
         {
             //Facing towards the top left of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontRight;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontRight;
             TurnViewCone("downright");
             UpdateAnimation("LookFrontRight");
         }
         else if(angle > 245 && angle < 295)
         {
             //Facing towards the right of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteLeft;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteLeft;
             TurnViewCone("left");
             UpdateAnimation("LookLeft");
         }
         else if(angle > 295 && angle < 335)
         {
             //Facing the front of the screen
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackLeft;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackLeft;
             TurnViewCone("upleft");
             UpdateAnimation("LookBackLeft");
         }
@@ -837,14 +837,13 @@ public partial class EnemyController : MonoBehaviour
         //Find closest tile
         GameObject closestTile = null;
         float closestDist = 600000f;
-        foreach(object tileTransformO in parentPuzzle.transform)
+        foreach(Transform tileTransform in parentPuzzle.transform)
         {
-            Transform tileTransform = (Transform)tileTransformO;
-            if(((Transform)tileTransform).gameObject.tag == "walkable")
-                if(((bool)((tileTransform.transform.position - ((Transform)transform).position).magnitude < closestDist)))
+            if(tileTransform.gameObject.tag == "walkable")
+                if((tileTransform.transform.position - transform.position).magnitude < closestDist)
             {
-                closestDist = (tileTransform.transform.position - ((Transform)transform).position).magnitude;
-                closestTile = ((Transform)tileTransform).gameObject;
+                closestDist = (tileTransform.transform.position - transform.position).magnitude;
+                closestTile = tileTransform.gameObject;
             }
         }
         Pathfind(target, closestTile);
@@ -861,7 +860,7 @@ public partial class EnemyController : MonoBehaviour
         if(walkIndex >= 0)
         {
             nextTarget = (GameObject)currentPath[walkIndex];
-            if(!(((bool)((new Vector2(((Transform)transform).position.x, ((Transform)transform).position.y) - (Vector2)nextTarget.transform.position).magnitude < 0.02f))))
+            if(!((new Vector2(transform.position.x, transform.position.y) - (Vector2)nextTarget.transform.position).magnitude < 0.02f))
             {
                 WalkTowards(nextTarget);
             }
@@ -907,13 +906,13 @@ public partial class EnemyController : MonoBehaviour
         bool bDown = false;
         bool bRight = false;
         bool bLeft = false;
-        if(((bool)(target.transform.position.y - ((Transform)transform).position.y > 0.01f)))
+        if(target.transform.position.y - transform.position.y > 0.01f)
             bUp = true;
-        if(((bool)(target.transform.position.y - ((Transform)transform).position.y < -0.01f)))
+        if(target.transform.position.y - transform.position.y < -0.01f)
             bDown = true;
-        if(((bool)(target.transform.position.x - ((Transform)transform).position.x < -0.01f)))
+        if(target.transform.position.x - transform.position.x < -0.01f)
             bLeft = true;
-        if(((bool)(target.transform.position.x - ((Transform)transform).position.x > 0.01f)))
+        if(target.transform.position.x - transform.position.x > 0.01f)
             bRight = true;
 
         if(bUp == false && bDown == false && bRight == false && bLeft == false)
@@ -924,7 +923,7 @@ public partial class EnemyController : MonoBehaviour
         else if(bUp == true && bDown == false && bRight == false && bLeft == false)
         {
             //Move towards the back and face spend sprite
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBack;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBack;
             UpdateAnimation("LookBackStraight");
             TurnViewCone("up");
             dX = 0.5f;
@@ -933,7 +932,7 @@ public partial class EnemyController : MonoBehaviour
         else if(bUp == false && bDown == true && bRight == false && bLeft == false)
         {
             //Move towards the front and face the front sprite
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFront;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFront;
             UpdateAnimation("LookFrontStraight");
             TurnViewCone("down");
             dX = -0.5f;
@@ -942,7 +941,7 @@ public partial class EnemyController : MonoBehaviour
         else if(bUp == false && bDown == false && bRight == true && bLeft == false)
         {
             //Move towards the right
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteRight;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteRight;
             UpdateAnimation("LookRight");
             TurnViewCone("right");
             dX = 0.25f;
@@ -951,7 +950,7 @@ public partial class EnemyController : MonoBehaviour
         else if(bUp == false && bDown == false && bRight == false && bLeft == true)
         {
             //Move towards the left
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteLeft;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteLeft;
             UpdateAnimation("LookLeft");
             TurnViewCone("left");
             dX = -0.25f;
@@ -960,7 +959,7 @@ public partial class EnemyController : MonoBehaviour
         else if(bUp == true && bDown == false && bRight == true && bLeft == false)
         {
             //Move towards the back right
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackRight;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackRight;
             UpdateAnimation("LookBackRight");
             TurnViewCone("upright");
             dX = 0.5f;
@@ -969,7 +968,7 @@ public partial class EnemyController : MonoBehaviour
         else if(bUp == true && bDown == false && bRight == false && bLeft == true)
         {
             //Move towards the back left
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackLeft;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteBackLeft;
             UpdateAnimation("LookBackLeft");
             TurnViewCone("upleft");
             dX = 0;
@@ -978,7 +977,7 @@ public partial class EnemyController : MonoBehaviour
         else if(bUp == false && bDown == true && bRight == false && bLeft == true)
         {
             //Move to the front right
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontRight;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontRight;
             UpdateAnimation("LookFrontRight");
             TurnViewCone("downright");
             dX = -0.5f;
@@ -987,7 +986,7 @@ public partial class EnemyController : MonoBehaviour
         else if(bUp == false && bDown == true && bRight == true && bLeft == false)
         {
             //Move to the front left
-            ((SpriteRenderer)((Component)this).gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontLeft;
+            ((SpriteRenderer)gameObject.GetComponent(typeof(SpriteRenderer))).sprite = spriteFrontLeft;
             UpdateAnimation("LookFrontLeft");
             TurnViewCone("downleft");
             dX = 0;
@@ -998,12 +997,12 @@ public partial class EnemyController : MonoBehaviour
 
         float tempYPos = yPos;
         float tempXPos = xPos;
-        ((Transform)collisionBall.GetComponent(typeof(Transform))).position = (Vector3)CartToIso(new Vector2(tempXPos, tempYPos));
-        if(((bool)((CollisionBallHandler)collisionBall.GetComponent(typeof(CollisionBallHandler))).colliding == true))
+        ((Transform)collisionBall.GetComponent(typeof(Transform))).position = CartToIso(new Vector2(tempXPos, tempYPos));
+        if(((CollisionBallHandler)collisionBall.GetComponent(typeof(CollisionBallHandler))).colliding == true)
         {
             xPos -= dX * fSpeed * Time.deltaTime;
             yPos -= dY * fSpeed * Time.deltaTime;
-            ((Transform)collisionBall.GetComponent(typeof(Transform))).position = (Vector3)CartToIso(new Vector2(tempXPos, tempYPos));
+            ((Transform)collisionBall.GetComponent(typeof(Transform))).position = CartToIso(new Vector2(tempXPos, tempYPos));
         }
         else
         {
@@ -1019,7 +1018,7 @@ public partial class EnemyController : MonoBehaviour
     {
         GameObject currentTile = target;
         UnityScript.Lang.Array path = new UnityScript.Lang.Array();
-        while((UnityEngine.Object)currentTile != startPoint)
+        while(currentTile != startPoint)
         {
             path.push(currentTile);
             currentTile = ((PathfindingTileHandler)currentTile.GetComponent(typeof(PathfindingTileHandler))).parentTile;
@@ -1046,7 +1045,7 @@ public partial class EnemyController : MonoBehaviour
             {
                 GameObject tile = (GameObject)openSet[i];
                 float fScore = ((PathfindingTileHandler)tile.GetComponent(typeof(PathfindingTileHandler))).moveToScore + ((PathfindingTileHandler)tile.GetComponent(typeof(PathfindingTileHandler))).hScore;
-                if(((bool)(fScore < minScore)))
+                if(fScore < minScore)
                 {
                     minScore = fScore;
                     currentTile = tile;			
@@ -1055,7 +1054,7 @@ public partial class EnemyController : MonoBehaviour
             }
             closedSet.push(currentTile);
             openSet.RemoveAt(minIndex);
-            if(((UnityEngine.Object)currentTile == goal))
+            if(currentTile == goal)
                 return;
 
             UnityScript.Lang.Array adjacentTiles = ((PathfindingTileHandler)currentTile.GetComponent(typeof(PathfindingTileHandler))).GetAdjacentTiles();
@@ -1066,7 +1065,7 @@ public partial class EnemyController : MonoBehaviour
                     GameObject adjacentTile = (GameObject)adjacentTiles[i];
                     ((PathfindingTileHandler)adjacentTile.GetComponent(typeof(PathfindingTileHandler))).RemovePathingScores();
                     float tempMoveToScore = ((PathfindingTileHandler)currentTile.GetComponent(typeof(PathfindingTileHandler))).moveToScore + (adjacentTile.transform.position - currentTile.transform.position).magnitude;
-                    if(((bool)(tempMoveToScore < ((PathfindingTileHandler)adjacentTile.GetComponent(typeof(PathfindingTileHandler))).moveToScore || ((PathfindingTileHandler)adjacentTile.GetComponent(typeof(PathfindingTileHandler))).moveToScore == 0)))
+                    if(tempMoveToScore < ((PathfindingTileHandler)adjacentTile.GetComponent(typeof(PathfindingTileHandler))).moveToScore || ((PathfindingTileHandler)adjacentTile.GetComponent(typeof(PathfindingTileHandler))).moveToScore == 0)
                     {
                         ((PathfindingTileHandler)adjacentTile.GetComponent(typeof(PathfindingTileHandler))).moveToScore = tempMoveToScore;
                         ((PathfindingTileHandler)adjacentTile.GetComponent(typeof(PathfindingTileHandler))).parentTile = currentTile;
@@ -1085,8 +1084,7 @@ public partial class EnemyController : MonoBehaviour
     }
     public virtual bool InList(GameObject item, UnityScript.Lang.Array list)
     {
-        int i = 0;
-        for(; i < list.length; i++)
+        for(int i = 0; i < list.length; i++)
         {
             if(ReferenceEquals(item, list[i]) || item == list[i])
                 return true;
@@ -1098,7 +1096,7 @@ public partial class EnemyController : MonoBehaviour
 
     public virtual Vector2 CartToIso(Vector2 point)
     {
-        Vector2 tempVec = new Vector2((float)0, (float)0);
+        Vector2 tempVec = new Vector2(0, 0);
         tempVec.x = point.x - point.y;
         tempVec.y = (point.x + point.y) / 2;
         return tempVec;
@@ -1106,7 +1104,7 @@ public partial class EnemyController : MonoBehaviour
 
     public virtual Vector2 IsoToCart(Vector2 point)
     {
-        Vector2 tempVec = new Vector2((float)0, (float)0);
+        Vector2 tempVec = new Vector2(0, 0);
         tempVec.x = (2 * point.y + point.x) / 2;
         tempVec.y = (2 * point.y - point.x) / 2;
 
