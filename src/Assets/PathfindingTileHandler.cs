@@ -100,7 +100,7 @@ public class PathfindingTileHandler : MonoBehaviour  {
 				//Shooting a Ray towards the other point. If it hits something else that isn't a walkable tile then this is not 
 				//a valid destination.
 				while (didHit == false) {
-					Vector2 direction = (Vector2)(pos[i].transform.position - this.gameObject.transform.position);
+					Vector2 direction = pos[i].transform.position - this.gameObject.transform.position;
 					float distance = direction.magnitude;
 					direction = direction / distance;
 					
@@ -165,8 +165,7 @@ public class PathfindingTileHandler : MonoBehaviour  {
 				}
 						
 				//Turn all the collider objects we've hit along the way back on
-				int k;
-				for (k = 0; k < furtherColliders.length; k++) {
+				for (int k = 0; k < furtherColliders.length; k++) {
 					GameObject o = (GameObject)furtherColliders[k];
 					o.SetActive(true);
 				}

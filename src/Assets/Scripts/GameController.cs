@@ -245,7 +245,7 @@ public class GameController : MonoBehaviour {
 	
 		playerReference.transform.parent = currentPuzzle.transform;
 		((Puzzle_Controller)currentPuzzle.GetComponent("Puzzle_Controller")).StartPuzzle();
-		return ((Vector2)((Component)currentPuzzle.transform.Find("CheckPoint")).transform.position);
+		return currentPuzzle.transform.Find("CheckPoint").position;
 	}
 	
 	public virtual void SkipToLevel(int ID){
@@ -425,48 +425,48 @@ public class GameController : MonoBehaviour {
 		BubbleSortObjects();
 		for(int i = 0; i < objectList.length; i++)
 		{
-			var currentPuzzle = (GameObject)objectList[i]; 
+			var currentObject = (GameObject)objectList[i]; 
 			Vector3 position;
-			if(currentPuzzle.tag == "prop" || currentPuzzle.tag == "nonVisionBlockerProp")
+			if(currentObject.tag == "prop" || currentObject.tag == "nonVisionBlockerProp")
 			{
-				for(var j = 0; j < currentPuzzle.transform.childCount; j++)
+				for(var j = 0; j < currentObject.transform.childCount; j++)
 				{
-					if((SpriteRenderer)((Component)currentPuzzle.transform.GetChild(j)).GetComponent("SpriteRenderer") != null)
+					if(currentObject.transform.GetChild(j).GetComponent("SpriteRenderer") != null)
 					{
-						position = currentPuzzle.transform.GetChild(j).position;
+						position = currentObject.transform.GetChild(j).position;
 						position.z = 0;
-						currentPuzzle.transform.GetChild(j).position = position;
-						if(((Component)currentPuzzle.transform.GetChild(j)).tag == "detail")
-							((SpriteRenderer)((Component)currentPuzzle.transform.GetChild(j)).GetComponent("SpriteRenderer")).sortingOrder = 2 + (2 * i);
-						if(((Component)currentPuzzle.transform.GetChild(j)).name == "prop")
-							((SpriteRenderer)((Component)currentPuzzle.transform.GetChild(j)).GetComponent("SpriteRenderer")).sortingOrder = 1 + (2 * i);
+						currentObject.transform.GetChild(j).position = position;
+						if(currentObject.transform.GetChild(j).tag == "detail")
+							((SpriteRenderer)currentObject.transform.GetChild(j).GetComponent("SpriteRenderer")).sortingOrder = 2 + (2 * i);
+						if(currentObject.transform.GetChild(j).name == "prop")
+							((SpriteRenderer)currentObject.transform.GetChild(j).GetComponent("SpriteRenderer")).sortingOrder = 1 + (2 * i);
 					}
 				}
 			}
-			else if(currentPuzzle.tag == "player")
-				((SpriteRenderer)currentPuzzle.GetComponent("SpriteRenderer")).sortingOrder = 1 + (2 * i);
+			else if(currentObject.tag == "player")
+				((SpriteRenderer)currentObject.GetComponent("SpriteRenderer")).sortingOrder = 1 + (2 * i);
 			else
 			{
-				position = currentPuzzle.transform.position;
+				position = currentObject.transform.position;
 				position.z = 0;
-				currentPuzzle.transform.position = position;
-				if((SpriteRenderer)currentPuzzle.GetComponent("SpriteRenderer") != null)
-					((SpriteRenderer)currentPuzzle.GetComponent("SpriteRenderer")).sortingOrder = 1 + (2 * i);
-				for(var j = 0; j < currentPuzzle.transform.childCount; j++)
+				currentObject.transform.position = position;
+				if(currentObject.GetComponent("SpriteRenderer") != null)
+					((SpriteRenderer)currentObject.GetComponent("SpriteRenderer")).sortingOrder = 1 + (2 * i);
+				for(var j = 0; j < currentObject.transform.childCount; j++)
 				{
-					if((SpriteRenderer)((Component)currentPuzzle.transform.GetChild(j)).GetComponent("SpriteRenderer") != null)
+					if(currentObject.transform.GetChild(j).GetComponent("SpriteRenderer") != null)
 					{
-						position = currentPuzzle.transform.GetChild(j).position;
+						position = currentObject.transform.GetChild(j).position;
 						position.z = 0;
-						currentPuzzle.transform.GetChild(j).position = position;
-						if(((Component)currentPuzzle.transform.GetChild(j)).tag == "detail" || ((Component)currentPuzzle.transform.GetChild(j)).name == "door")
-							((SpriteRenderer)((Component)currentPuzzle.transform.GetChild(j)).GetComponent("SpriteRenderer")).sortingOrder = 2 + (2 * i);
+						currentObject.transform.GetChild(j).position = position;
+						if(currentObject.transform.GetChild(j).tag == "detail" || currentObject.transform.GetChild(j).name == "door")
+							((SpriteRenderer)currentObject.transform.GetChild(j).GetComponent("SpriteRenderer")).sortingOrder = 2 + (2 * i);
 						else
-							((SpriteRenderer)((Component)currentPuzzle.transform.GetChild(j)).GetComponent("SpriteRenderer")).sortingOrder = 1 + (2 * i);
+							((SpriteRenderer)currentObject.transform.GetChild(j).GetComponent("SpriteRenderer")).sortingOrder = 1 + (2 * i);
 					}
 				}
-				if(currentPuzzle.tag == "enemy")
-					((SpriteRenderer)((Component)currentPuzzle.transform.Find("targetIndicator")).gameObject.GetComponent("SpriteRenderer")).sortingOrder = 1;
+				if(currentObject.tag == "enemy")
+					((SpriteRenderer)currentObject.transform.Find("targetIndicator").gameObject.GetComponent("SpriteRenderer")).sortingOrder = 1;
 			}
 		}
 	}

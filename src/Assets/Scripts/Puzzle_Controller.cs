@@ -40,7 +40,7 @@ public class Puzzle_Controller : MonoBehaviour {
 	}
 	
 	public virtual void Start () {
-		playerReference = GameObject.Find("Player_Character") as GameObject;
+		playerReference = GameObject.Find("Player_Character");
 		
 		// Call the tile preprocessiong procedures
 		for (int a = 0; a < transform.childCount; a++) if (transform.GetChild(a).gameObject.tag == "tileArea") ((TileAreaHandler) transform.GetChild(a).gameObject.GetComponent(typeof(TileAreaHandler))).Setup();
@@ -128,8 +128,8 @@ public class Puzzle_Controller : MonoBehaviour {
 							if (child.gameObject.tag == "enemy" && checkScalarDistance(playerReference.transform.position, child.transform.position) < 0.42f)
 							 {
 							 	if (((EnemyController) child.GetComponent(typeof(EnemyController))).bFriend == true) {
-							 		if (((UI_Controller) (GameObject.Find("UIController") as GameObject).GetComponent(typeof(UI_Controller))).conversationShowing == false ) ((EnemyController) child.GetComponent(typeof(EnemyController))).PlayConversation();
-							 		else ((UI_Controller) (GameObject.Find("UIController") as GameObject).GetComponent(typeof(UI_Controller))).SkipMessage();
+							 		if (((UI_Controller) GameObject.Find("UIController").GetComponent(typeof(UI_Controller))).conversationShowing == false ) ((EnemyController) child.GetComponent(typeof(EnemyController))).PlayConversation();
+							 		else ((UI_Controller) GameObject.Find("UIController").GetComponent(typeof(UI_Controller))).SkipMessage();
 							 		break;
 							 	}
 							 	if (((EnemyController) child.GetComponent(typeof(EnemyController))).InPlayerArc(playerReference) == true) {

@@ -78,11 +78,11 @@ public class UI_Controller : MonoBehaviour {
 		((Renderer)conversationField2.GetComponent(typeof(Renderer))).sortingOrder = 200;
 		((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).sortingOrder = 199;
 		((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).sortingOrder = 199;
-		((Renderer)((SpriteRenderer)UIBack.GetComponent(typeof(SpriteRenderer)))).sortingOrder = 200;
-		((Renderer)((SpriteRenderer)UIBlood.GetComponent(typeof(SpriteRenderer)))).sortingOrder = 198;
-		((Renderer)((SpriteRenderer)UIEye.GetComponent(typeof(SpriteRenderer)))).sortingOrder = 202;
-		((Renderer)((SpriteRenderer)transform.Find("UISkin").GetComponent(typeof(SpriteRenderer)))).sortingOrder = 201;
-		((Renderer)((SpriteRenderer)transform.Find("BG").GetComponent(typeof(SpriteRenderer)))).sortingOrder = 199;
+		((SpriteRenderer)UIBack.GetComponent(typeof(SpriteRenderer))).sortingOrder = 200;
+		((SpriteRenderer)UIBlood.GetComponent(typeof(SpriteRenderer))).sortingOrder = 198;
+		((SpriteRenderer)UIEye.GetComponent(typeof(SpriteRenderer))).sortingOrder = 202;
+		((SpriteRenderer)transform.Find("UISkin").GetComponent(typeof(SpriteRenderer))).sortingOrder = 201;
+		((SpriteRenderer)transform.Find("BG").GetComponent(typeof(SpriteRenderer))).sortingOrder = 199;
 		var bubble1Color = ((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color;
 		var bubble1Alpha = 0;
 		bubble1Color.a = bubble1Alpha;
@@ -91,8 +91,8 @@ public class UI_Controller : MonoBehaviour {
 		var bubble2Alpha = 0;
 		bubble2Color.a = bubble2Alpha;
 		((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
-		((Renderer)((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer)))).sortingOrder = 100;
-		((Renderer)((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer)))).sortingOrder = 100;
+		((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).sortingOrder = 100;
+		((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).sortingOrder = 100;
 	}
 	public virtual void Update() {
 		if (currentState == 0) {
@@ -102,12 +102,12 @@ public class UI_Controller : MonoBehaviour {
 		HandleMessages();
 	}
 	public virtual void HideUI() {
-		((Renderer)((SpriteRenderer)UIBlood.GetComponent(typeof(SpriteRenderer)))).enabled = false;
-		((Renderer)((SpriteRenderer)UIBack.GetComponent(typeof(SpriteRenderer)))).enabled = false;
+		((SpriteRenderer)UIBlood.GetComponent(typeof(SpriteRenderer))).enabled = false;
+		((SpriteRenderer)UIBack.GetComponent(typeof(SpriteRenderer))).enabled = false;
 	}
 	public virtual void ShowUI() {
-		((Renderer)((SpriteRenderer)UIBlood.GetComponent(typeof(SpriteRenderer)))).enabled = true;
-		((Renderer)((SpriteRenderer)UIBack.GetComponent(typeof(SpriteRenderer)))).enabled = true;
+		((SpriteRenderer)UIBlood.GetComponent(typeof(SpriteRenderer))).enabled = true;
+		((SpriteRenderer)UIBack.GetComponent(typeof(SpriteRenderer))).enabled = true;
 	}
 	public virtual void Pause() {
 		fBloodTimeLeft = bBloodTimer - Time.time;
