@@ -83,11 +83,9 @@ public class Puzzle_Controller : MonoBehaviour {
 		if (this.currentState == 0) {
 			if (this.bActive == true) {
 				DepthSort();
-				Transform child;
 				
 				if (((Player_Controller) playerReference.GetComponent(typeof(Player_Controller))).bDisguised == false) {
-					foreach (Transform y in this.transform) {
-						child = y;
+					foreach (Transform child in this.transform) {
 						if (child.gameObject.tag == "enemy") {
 							if (((EnemyController) child.GetComponent(typeof(EnemyController))).bFriend == true) {
 								if (checkScalarDistance(playerReference.transform.position, child.transform.position) < 0.42f) {
@@ -110,8 +108,7 @@ public class Puzzle_Controller : MonoBehaviour {
 				}
 				else {
 					if (((Player_Controller) playerReference.GetComponent(typeof(Player_Controller))).bHasAbilityBartender == true) {
-						foreach (Transform z in this.transform) {
-							child = z;
+						foreach (Transform child in this.transform) {
 							if (child.gameObject.tag == "enemy" && checkScalarDistance(playerReference.transform.position, child.transform.position) < 0.42f) {
 								((SpriteRenderer) child.Find("targetIndicator").GetComponent(typeof(SpriteRenderer))).sprite = abilityIndicator;
 								((SpriteRenderer) child.Find("targetIndicator").GetComponent(typeof(SpriteRenderer))).enabled = true;
@@ -123,8 +120,7 @@ public class Puzzle_Controller : MonoBehaviour {
 				
 				if (Input.GetKeyDown("space") || Input.GetMouseButtonDown(0)) {
 					if (((Player_Controller) playerReference.GetComponent(typeof(Player_Controller))).bDisguised == false) {
-						foreach (Transform aa in this.transform) {
-							child = aa;
+						foreach (Transform child in this.transform) {
 							if (child.gameObject.tag == "enemy" && checkScalarDistance(playerReference.transform.position, child.transform.position) < 0.42f)
 							 {
 							 	if (((EnemyController) child.GetComponent(typeof(EnemyController))).bFriend == true) {
@@ -175,8 +171,7 @@ public class Puzzle_Controller : MonoBehaviour {
 				
 				if (Input.GetKeyDown("f")) {
 					if (((Player_Controller) playerReference.GetComponent(typeof(Player_Controller))).bHasAbilityBartender == true) {
-						foreach (Transform ab in this.transform) {
-							child = ab;
+						foreach (Transform child in this.transform) {
 							if (child.gameObject.tag == "enemy" && checkScalarDistance(playerReference.transform.position, child.transform.position) < 0.18f) {
 								((Player_Controller) playerReference.GetComponent(typeof(Player_Controller))).bHasAbilityBartender = false;
 								((EnemyController) child.gameObject.GetComponent(typeof(EnemyController))).BecomeDrunk();
@@ -186,8 +181,7 @@ public class Puzzle_Controller : MonoBehaviour {
 					}
 					
 					if (((Player_Controller) playerReference.GetComponent(typeof(Player_Controller))).bHasAbilitySeduce == true) {
-						foreach (Transform ac in this.transform) {
-							child = ac;
+						foreach (Transform child in this.transform) {
 							if (child.tag == "enemy" && checkScalarDistance(playerReference.transform.position, child.transform.position) < 0.18f) {
 								affectedCharacter = child.gameObject;
 								bChoosingSpot = true;
@@ -321,9 +315,7 @@ public class Puzzle_Controller : MonoBehaviour {
 	}
 	
 	public virtual GameObject SelectSpot (Vector3 position) {
-		Transform hoverSpot;
-		foreach (Transform child in this.transform) {
-			hoverSpot = child;
+		foreach (Transform hoverSpot in this.transform) {
 			// Make sure you actually click on the advertised spot, plus, the square is walkable
 			if (hoverSpot.gameObject.tag == "walkable" && checkScalarDistance(position, hoverSpot.transform.position) < 0.2f) return hoverSpot.gameObject;
 		}
@@ -332,9 +324,7 @@ public class Puzzle_Controller : MonoBehaviour {
 	
 	public virtual GameObject SelectTarget() {
 		Vector3 clickPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		Transform enemy;
-		foreach (Transform child in this.transform) {
-			enemy = child;
+		foreach (Transform enemy in this.transform) {
 			// Make sure you actually click on the advertised spot, plus, the target is close enough
 			if (enemy.gameObject.tag == "enemy" && checkScalarDistance(clickPos, enemy.transform.position) < 0.18f && checkScalarDistance(playerReference.transform.position, enemy.transform.position) < 3.5f) return enemy.gameObject;
 		}
@@ -344,9 +334,7 @@ public class Puzzle_Controller : MonoBehaviour {
 	public virtual void PauseGame () {
 		currentState = 1;
 		
-		Transform child;			
-		foreach (Transform y in this.transform) {
-			child = y;
+		foreach (Transform child in this.transform) {
 			if (child.gameObject.tag == "enemy") {
 				((EnemyController) child.gameObject.GetComponent(typeof(EnemyController))).currentState = 1;
 			}
@@ -356,9 +344,7 @@ public class Puzzle_Controller : MonoBehaviour {
 	public virtual void UnPauseGame () {
 		currentState = 0;
 		
-		Transform child;			
-		foreach (Transform y in this.transform) {
-			child = y;
+		foreach (Transform child in this.transform) {
 			if (child.gameObject.tag == "enemy") {
 				((EnemyController) child.gameObject.GetComponent(typeof(EnemyController))).currentState = 0;
 			}
@@ -500,9 +486,9 @@ public class Puzzle_Controller : MonoBehaviour {
 	}
 	
 	public virtual void SortChildList () {
-		bool flag = false;
-		while (!flag) {
-			flag = true;
+		bool done = false;
+		while (!done) {
+			done = true;
 			for (int k = 1; k < childList.length; k++) {
 				GameObject thisChild = childList[k] as GameObject;
 				GameObject prevChild = childList[k-1] as GameObject;
@@ -512,14 +498,14 @@ public class Puzzle_Controller : MonoBehaviour {
 						if (thisChild.transform.position.y - 0.3f > prevChild.transform.position.y - 0.3f) {
 							childList[k-1] = thisChild;
 							childList[k] = prevChild;
-							flag = false;
+							done = false;
 						}
 					}
 					else {
 						if (thisChild.transform.position.y - 0.3f > prevChild.transform.position.y) {
 							childList[k-1] = thisChild;
 							childList[k] = prevChild;
-							flag = false;
+							done = false;
 						}
 					}
 				}
@@ -528,14 +514,14 @@ public class Puzzle_Controller : MonoBehaviour {
 						if (thisChild.transform.position.y > prevChild.transform.position.y - 0.3f) {
 							childList[k-1] = thisChild;
 							childList[k] = prevChild;
-							flag = false;
+							done = false;
 						}
 					}
 					else {
 						if (thisChild.transform.position.y > prevChild.transform.position.y) {
 							childList[k-1] = thisChild;
 							childList[k] = prevChild;
-							flag = false;
+							done = false;
 						}
 					}
 				}
