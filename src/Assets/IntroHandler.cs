@@ -46,9 +46,8 @@ public class IntroHandler : MonoBehaviour  {
 	// Use this for initialization
 	public virtual void Start ()  {
 		//Set blackscreen invisible
-		float alpha = 0;
 		Color colorAlpha = BlackScreen.GetComponent<SpriteRenderer>().color;
-		colorAlpha.a = alpha;
+		colorAlpha.a = 0;
 		BlackScreen.GetComponent<SpriteRenderer>().color = colorAlpha;
 		BlackScreen.GetComponent<SpriteRenderer>().enabled = true;
 		
@@ -57,9 +56,8 @@ public class IntroHandler : MonoBehaviour  {
 		title.GetComponent<SpriteRenderer>().sortingOrder = 500;
 		
 		
-		float titlealpha = 0;
 		Color titlecolorAlpha = title.GetComponent<SpriteRenderer>().color;
-		titlecolorAlpha.a = titlealpha;
+		titlecolorAlpha.a = 0;
 		title.GetComponent<SpriteRenderer>().color = titlecolorAlpha;
 	}
 	
@@ -82,10 +80,9 @@ public class IntroHandler : MonoBehaviour  {
 					bLoupDrinking = false;
 		} else if (bLoupBlackScreenAppearing == true){
 			if (BlackScreen.GetComponent<SpriteRenderer>().color.a < 1){
-					float alphabg = BlackScreen.GetComponent<SpriteRenderer>().color.a + 0.05f;
-					Color colorAlpha06 = BlackScreen.GetComponent<SpriteRenderer>().color;
-					colorAlpha06.a = alphabg;
-					BlackScreen.GetComponent<SpriteRenderer>().color = colorAlpha06;
+					Color colorAlpha = BlackScreen.GetComponent<SpriteRenderer>().color;
+					colorAlpha.a += 0.05f;
+					BlackScreen.GetComponent<SpriteRenderer>().color = colorAlpha;
 			} else {
 				bLoupBlackScreenAppearing = false;
 				bLoupBlackScreenShowing = true;
@@ -94,10 +91,9 @@ public class IntroHandler : MonoBehaviour  {
 		} else if (bLoupBlackScreenShowing == true) {
 			if (Time.time >= bLoupDrinkingTimer) {
 				if (BlackScreen.GetComponent<SpriteRenderer>().color.a > 0) {
-						float alphabg = BlackScreen.GetComponent<SpriteRenderer>().color.a - 0.025f;
-						Color colorAlpha06 = BlackScreen.GetComponent<SpriteRenderer>().color;
-						colorAlpha06.a = alphabg;
-						BlackScreen.GetComponent<SpriteRenderer>().color = colorAlpha06;
+						Color colorAlpha = BlackScreen.GetComponent<SpriteRenderer>().color;
+						colorAlpha.a -= 0.025f;
+						BlackScreen.GetComponent<SpriteRenderer>().color = colorAlpha;
 				} else {
 					bLoupBlackScreenShowing = false;
 					WakeUpFromDrinking();
@@ -245,10 +241,9 @@ public class IntroHandler : MonoBehaviour  {
 				}
 			} else if (bBlackScreenShowing == true) {
 				if (title.GetComponent<SpriteRenderer>().color.a < 1){
-					float tmp_alpha = title.GetComponent<SpriteRenderer>().color.a + 0.001f;
-					Color tmp_colorAlpha = title.GetComponent<SpriteRenderer>().color;
-					tmp_colorAlpha.a = tmp_alpha;
-					title.GetComponent<SpriteRenderer>().color = tmp_colorAlpha;
+					Color colorAlpha = title.GetComponent<SpriteRenderer>().color;
+					colorAlpha.a += 0.001f;
+					title.GetComponent<SpriteRenderer>().color = colorAlpha;
 				} else {
 					GameObject.Find ("Player_Character").GetComponent<Player_Controller>().currentSpriteSet = "Skinrender";
 					GameObject.Find ("Player_Character").GetComponent<Player_Controller>().ChangeSprite("FrontLeft");
@@ -257,10 +252,9 @@ public class IntroHandler : MonoBehaviour  {
 					
 				}
 			} else {
-				float alpha_tmp = title.GetComponent<SpriteRenderer>().color.a - 0.025f;
-					Color colorAlpha_tmp = title.GetComponent<SpriteRenderer>().color;
-					colorAlpha_tmp.a = alpha_tmp;
-					title.GetComponent<SpriteRenderer>().color = colorAlpha_tmp;
+					Color colorAlpha = title.GetComponent<SpriteRenderer>().color;
+					colorAlpha.a -= 0.025f;
+					title.GetComponent<SpriteRenderer>().color = colorAlpha;
 				if (BlackScreenFinishedDisappearing(0.025f) == true) {
 					bI3 = false;
 					GameObject.Find ("Player_Character").GetComponent<Player_Controller>().bMovementLocked = false;
@@ -277,9 +271,8 @@ public class IntroHandler : MonoBehaviour  {
 	
 	private bool BlackScreenFinishedAppearing(float speed)  {
 		if (BlackScreen.GetComponent<SpriteRenderer>().color.a < 1){
-				float alpha = BlackScreen.GetComponent<SpriteRenderer>().color.a + speed;
 				Color colorAlpha = BlackScreen.GetComponent<SpriteRenderer>().color;
-				colorAlpha.a = alpha;
+				colorAlpha.a += speed;
 				BlackScreen.GetComponent<SpriteRenderer>().color = colorAlpha;
 				
 				return false;
@@ -290,9 +283,8 @@ public class IntroHandler : MonoBehaviour  {
 	
 	private bool BlackScreenFinishedDisappearing(float speed)  {
 		if (BlackScreen.GetComponent<SpriteRenderer>().color.a > 0){
-				float alpha = BlackScreen.GetComponent<SpriteRenderer>().color.a - speed;
 				Color colorAlpha = BlackScreen.GetComponent<SpriteRenderer>().color;
-				colorAlpha.a = alpha;
+				colorAlpha.a -= speed;
 				BlackScreen.GetComponent<SpriteRenderer>().color = colorAlpha;
 				
 				return false;

@@ -41,35 +41,28 @@ public class UI_Controller : MonoBehaviour {
 	public GameObject conversationBubble2;
 	public virtual void Start() {
 		var messageFieldColor = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color;
-		var messageFieldAlpha = 0;
-		messageFieldColor.a = messageFieldAlpha;
+		messageFieldColor.a = 0;
 		((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color = messageFieldColor;
 		var messageOutlineColor = ((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color;
-		var messageOutlineAlpha = 0;
-		messageOutlineColor.a = messageOutlineAlpha;
+		messageOutlineColor.a = 0;
 		((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color = messageOutlineColor;
 		var field1Color = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
-		var field1Alpha = 0;
-		field1Color.a = field1Alpha;
+		field1Color.a = 0;
 		((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color = field1Color;
 		var field2Color = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color;
-		var field2Alpha = 0;
-		field2Color.a = field2Alpha;
+		field2Color.a = 0;
 		((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color = field2Color;
 		var backing1Color = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color;
-		var backing1Alpha = 0;
-		backing1Color.a = backing1Alpha;
+		backing1Color.a = 0;
 		((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backing1Color;
 		var backing2Color = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color;
-		var backing2Alpha = 0;
-		backing2Color.a = backing2Alpha;
+		backing2Color.a = 0;
 		((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backing2Color;
 		conversationBuffer = new UnityScript.Lang.Array();
 		lockMovementBuffer = new UnityScript.Lang.Array();
 		MessageBuffer = new UnityScript.Lang.Array();
 		var bloodScale = UIBlood.transform.localScale;
-		var bloodScaleY = 0;
-		bloodScale.y = bloodScaleY;
+		bloodScale.y = 0;
 		UIBlood.transform.localScale = bloodScale;
 		currentState = 0;
 		((Renderer)MessageField.GetComponent(typeof(Renderer))).sortingOrder = 200;
@@ -84,12 +77,10 @@ public class UI_Controller : MonoBehaviour {
 		((SpriteRenderer)transform.Find("UISkin").GetComponent(typeof(SpriteRenderer))).sortingOrder = 201;
 		((SpriteRenderer)transform.Find("BG").GetComponent(typeof(SpriteRenderer))).sortingOrder = 199;
 		var bubble1Color = ((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color;
-		var bubble1Alpha = 0;
-		bubble1Color.a = bubble1Alpha;
+		bubble1Color.a = 0;
 		((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color = bubble1Color;
 		var bubble2Color = ((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color;
-		var bubble2Alpha = 0;
-		bubble2Color.a = bubble2Alpha;
+		bubble2Color.a = 0;
 		((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
 		((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).sortingOrder = 100;
 		((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).sortingOrder = 100;
@@ -119,8 +110,7 @@ public class UI_Controller : MonoBehaviour {
 	}
 	public virtual void StartBloodTimer(string disguise) {
 		var bloodScale = UIBlood.transform.localScale;
-		var bloodScaleY = 1f;
-		bloodScale.y = bloodScaleY;
+		bloodScale.y = 1f;
 		UIBlood.transform.localScale = bloodScale;
 		bDisguised = true;
 		bBloodTimer = Time.time + 0.6f;
@@ -131,40 +121,32 @@ public class UI_Controller : MonoBehaviour {
 	}
 	public virtual void SkipMessage() {
 		if (!conversationFocus) if (conversationTextAppearing == true) {
-			var fieldAlpha = 0.995f;
 			var fieldColor = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
-			fieldColor.a = fieldAlpha;
+			fieldColor.a = 0.995f;
 			((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color = fieldColor;
-			var backingAlpha = 0.995f;
 			var backingColor = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color;
-			backingColor.a = backingAlpha;
+			backingColor.a = 0.995f;
 			((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backingColor;
 		} else {
-			var fieldAlpha = 0.1f;
 			var fieldColor = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
-			fieldColor.a = fieldAlpha;
+			fieldColor.a = 0.1f;
 			((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color = fieldColor;
-			var backingAlpha = 0.1f;
 			var backingColor = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color;
-			backingColor.a = backingAlpha;
+			backingColor.a = 0.1f;
 			((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backingColor;
 		} else if (conversationTextAppearing == true) {
-			var fieldAlpha = 0.995f;
 			var fieldColor = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color;
-			fieldColor.a = fieldAlpha;
+			fieldColor.a = 0.995f;
 			((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color = fieldColor;
-			var backingAlpha = 0.995f;
 			var backingColor = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color;
-			backingColor.a = backingAlpha;
+			backingColor.a = 0.995f;
 			((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backingColor;
 		} else {
-			var fieldAlpha = 0.1f;
 			var fieldColor = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color;
-			fieldColor.a = fieldAlpha;
+			fieldColor.a = 0.1f;
 			((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color = fieldColor;
-			var backingAlpha = 0.1f;
 			var backingColor = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color;
-			backingColor.a = backingAlpha;
+			backingColor.a = 0.1f;
 			((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backingColor;
 		}
 		conversationTextTime = Time.time;
@@ -173,13 +155,11 @@ public class UI_Controller : MonoBehaviour {
 		if (!conversationShowing) {
 			if (newConversation.person1 != null) conversationBubble1.transform.position = newConversation.person1.transform.position + (Vector3) new Vector2(0.13f, 0.45f);
 			if (newConversation.person2 != null) conversationBubble2.transform.position = newConversation.person2.transform.position + (Vector3) new Vector2(0.13f, 0.45f);
-			var bubble1Alpha = 1f;
 			var bubble1Color = ((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color;
-			bubble1Color.a = bubble1Alpha;
+			bubble1Color.a = 1f;
 			((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color = bubble1Color;
-			var bubble2Alpha = 1f;
 			var bubble2Color = ((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color;
-			bubble2Color.a = bubble2Alpha;
+			bubble2Color.a = 1f;
 			((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
 			if (lockMovement == true) ((Player_Controller)GameObject.Find("Player_Character").GetComponent(typeof(Player_Controller))).bMovementEnabled = false;
 			currentConversation = newConversation;
@@ -205,26 +185,22 @@ public class UI_Controller : MonoBehaviour {
 	}
 	void HandleConversation() {
 		if (conversationShowing == true) if (conversationTextAppearing == true) if (!conversationFocus) if (!(((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color.a >= 1)) {
-			var fieldAlpha = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
 			var fieldColor = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
-			fieldColor.a = fieldAlpha;
+			fieldColor.a += 0.05f;
 			((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color = fieldColor;
-			var backingAlpha = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
 			var backingColor = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color;
-			backingColor.a = backingAlpha;
+			backingColor.a += 0.05f;
 			((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backingColor;
 		} else {
 			conversationTextShowing = true;
 			conversationTextAppearing = false;
 			conversationTextTime = Time.time + 8;
 		} else if (!(((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color.a >= 1)) {
-			var fieldAlpha = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
 			var fieldColor = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color;
-			fieldColor.a = fieldAlpha;
+			fieldColor.a += 0.05f;
 			((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color = fieldColor;
-			var backingAlpha = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
 			var backingColor = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color;
-			backingColor.a = backingAlpha;
+			backingColor.a += 0.05f;
 			((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backingColor;
 		} else {
 			conversationTextShowing = true;
@@ -235,13 +211,11 @@ public class UI_Controller : MonoBehaviour {
 		} else {
 			string nextText = null;
 			if (!conversationFocus) if (!(((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color.a <= 0)) {
-				var fieldAlpha = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color.a - 0.1f;
 				var fieldColor = ((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color;
-				fieldColor.a = fieldAlpha;
+				fieldColor.a -= 0.1f;
 				((Renderer)conversationField1.GetComponent(typeof(Renderer))).material.color = fieldColor;
-				var backingAlpha = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color.a - 0.1f;
 				var backingColor = ((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color;
-				backingColor.a = backingAlpha;
+				backingColor.a -= 0.1f;
 				((Renderer)conversationBacking1.GetComponent(typeof(Renderer))).material.color = backingColor;
 			} else {
 				conversationFocus = true;
@@ -255,13 +229,11 @@ public class UI_Controller : MonoBehaviour {
 					((Player_Controller)GameObject.Find("Player_Character").GetComponent(typeof(Player_Controller))).bMovementEnabled = true;
 				}
 			} else if (!(((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color.a <= 0)) {
-				var fieldAlpha = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color.a - 0.1f;
 				var fieldColor = ((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color;
-				fieldColor.a = fieldAlpha;
+				fieldColor.a -= 0.1f;
 				((Renderer)conversationField2.GetComponent(typeof(Renderer))).material.color = fieldColor;
-				var backingAlpha = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color.a - 0.1f;
 				var backingColor = ((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color;
-				backingColor.a = backingAlpha;
+				backingColor.a -= 0.1f;
 				((Renderer)conversationBacking2.GetComponent(typeof(Renderer))).material.color = backingColor;
 			} else {
 				conversationFocus = false;
@@ -271,13 +243,11 @@ public class UI_Controller : MonoBehaviour {
 					((TextMesh)conversationBacking1.GetComponent(typeof(TextMesh))).text = nextText;
 					conversationTextAppearing = true;
 				} else {
-					var bubble1Alpha = 0;
 					var bubble1Color = ((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color;
-					bubble1Color.a = bubble1Alpha;
+					bubble1Color.a = 0;
 					((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color = bubble1Color;
-					var bubble2Alpha = 0;
 					var bubble2Color = ((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color;
-					bubble2Color.a = bubble2Alpha;
+					bubble2Color.a = 0;
 					((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
 					conversationShowing = false;
 					((Player_Controller)GameObject.Find("Player_Character").GetComponent(typeof(Player_Controller))).bMovementEnabled = true;
@@ -285,13 +255,11 @@ public class UI_Controller : MonoBehaviour {
 			}
 		} else {
 			if (((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color.a != 0) {
-				var bubble1Alpha = 0;
 				var bubble1Color = ((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color;
-				bubble1Color.a = bubble1Alpha;
+				bubble1Color.a = 0;
 				((SpriteRenderer)conversationBubble1.GetComponent(typeof(SpriteRenderer))).color = bubble1Color;
-				var bubble2Alpha = 0;
 				var bubble2Color = ((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color;
-				bubble2Color.a = bubble2Alpha;
+				bubble2Color.a = 0;
 				((SpriteRenderer)conversationBubble2.GetComponent(typeof(SpriteRenderer))).color = bubble2Color;
 			}
 			if (conversationBuffer.length > 0) {
@@ -324,9 +292,8 @@ public class UI_Controller : MonoBehaviour {
 	}
 	public virtual void HandleBlood() {
 		if (bDisguised == true && !(Time.time < bBloodTimer)) {
-			var bloodScaleY = UIBlood.transform.localScale.y - 0.1f;
 			var bloodScale = UIBlood.transform.localScale;
-			bloodScale.y = bloodScaleY;
+			bloodScale.y -= 0.1f;
 			UIBlood.transform.localScale = bloodScale;
 			bBloodTimer = Time.time + 1f;
 			if (!(UIBlood.transform.localScale.y > 0)) {
@@ -337,13 +304,11 @@ public class UI_Controller : MonoBehaviour {
 	}
 	public virtual void HandleMessages() {
 		if (bMessageAppearing == true) if (!(((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a >= 1)) {
-			var fieldAlpha = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
 			var fieldColor = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color;
-			fieldColor.a = fieldAlpha;
+			fieldColor.a += 0.05f;
 			((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color = fieldColor;
-			var outlineAlpha = ((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color.a + 0.05f;
 			var outlineColor = ((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color;
-			outlineColor.a = outlineAlpha;
+			outlineColor.a += 0.05f;
 			((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color = outlineColor;
 		} else {
 			bMessageAppearing = false;
@@ -355,13 +320,11 @@ public class UI_Controller : MonoBehaviour {
 				bMessageShowing = false;
 			}
 		} else if (bMessageDisappearing == true) if (!(((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a <= 0)) {
-			var fieldAlpha = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color.a - 0.05f;
 			var fieldColor = ((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color;
-			fieldColor.a = fieldAlpha;
+			fieldColor.a -= 0.05f;
 			((Renderer)MessageField.GetComponent(typeof(Renderer))).material.color = fieldColor;
-			var outlineAlpha = ((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color.a - 0.05f;
 			var outlineColor = ((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color;
-			outlineColor.a = outlineAlpha;
+			outlineColor.a -= 0.05f;
 			((Renderer)MessageOutline.GetComponent(typeof(Renderer))).material.color = outlineColor;
 		} else bMessageDisappearing = false; else {
 			bBusy = false;
