@@ -16,7 +16,7 @@ public class IntroHandler : MonoBehaviour  {
 	private float changingMarceauTimer = 0;
 	
 	private bool bLoupDrinking = false;
-	private float bLoupDrinkingTimer = 0;
+	private float fLoupDrinkingTimer = 0;
 
 	private bool bLoupRecovering = false;
 	private bool bLoupBlackScreenAppearing = false;
@@ -75,7 +75,7 @@ public class IntroHandler : MonoBehaviour  {
 		}
 		
 		//Loup routing
-		if (bLoupDrinking == true && Time.time > bLoupDrinkingTimer) {
+		if (bLoupDrinking == true && Time.time > fLoupDrinkingTimer) {
 					bLoupBlackScreenAppearing = true;
 					bLoupDrinking = false;
 		} else if (bLoupBlackScreenAppearing == true){
@@ -86,10 +86,10 @@ public class IntroHandler : MonoBehaviour  {
 			} else {
 				bLoupBlackScreenAppearing = false;
 				bLoupBlackScreenShowing = true;
-				bLoupDrinkingTimer = Time.time + 6;
+				fLoupDrinkingTimer = Time.time + 6;
 			}
 		} else if (bLoupBlackScreenShowing == true) {
-			if (Time.time >= bLoupDrinkingTimer) {
+			if (Time.time >= fLoupDrinkingTimer) {
 				if (BlackScreen.GetComponent<SpriteRenderer>().color.a > 0) {
 						Color colorAlpha = BlackScreen.GetComponent<SpriteRenderer>().color;
 						colorAlpha.a -= 0.025f;
@@ -102,7 +102,7 @@ public class IntroHandler : MonoBehaviour  {
 
 			}
 		} else if (bLoupRecovering == true) {
-			if (Time.time >= bLoupDrinkingTimer) {
+			if (Time.time >= fLoupDrinkingTimer) {
 				if (spokenToMarceau == true && spokenToMarie == true && spokenToDidier == true && spokenToLoup == true)
 					AllSpokenTo();
 				
@@ -297,7 +297,7 @@ public class IntroHandler : MonoBehaviour  {
 		GameObject.Find ("Player_Character").GetComponent<Player_Controller>().bMovementLocked = false;
 		
 		bLoupRecovering = true;
-		bLoupDrinkingTimer = Time.time + 4;
+		fLoupDrinkingTimer = Time.time + 4;
 		
 		GameObject.Find ("GameController").GetComponent<GameController>().DisplayUIMessage("Wow, that stuff IS strong! Knocked me out cold");
 	}
@@ -347,7 +347,7 @@ public class IntroHandler : MonoBehaviour  {
 		case "Loup" :
 			if (spokenToLoup == true) {
 				bLoupDrinking = true;
-				bLoupDrinkingTimer = Time.time + 15;
+				fLoupDrinkingTimer = Time.time + 15;
 				GameObject.Find ("Player_Character").GetComponent<Player_Controller>().bMovementLocked = true;
 			}
 			this.spokenToLoup = true;

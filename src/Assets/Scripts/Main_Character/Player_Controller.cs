@@ -89,7 +89,7 @@ public class Player_Controller : MonoBehaviour
     bool bLeft;
     bool bRight;
     int iVisibleTimer = 0;
-    float iDisguiseTimer = 0.0f;
+    float fDisguiseTimer = 0.0f;
     Color defaultColour;
 
     float fBloodTimeLeft = 0.0f;
@@ -136,7 +136,7 @@ public class Player_Controller : MonoBehaviour
             CheckVisible();
             if (bDisguised == true)
             {
-                if (Time.time >= iDisguiseTimer)
+                if (Time.time >= fDisguiseTimer)
                     UnDisguise();
             }
 
@@ -162,13 +162,13 @@ public class Player_Controller : MonoBehaviour
 
     public virtual void Pause()
     {
-        fBloodTimeLeft = iDisguiseTimer - Time.time;
+        fBloodTimeLeft = fDisguiseTimer - Time.time;
         currentState = 1;
     }
 
     public virtual void UnPause()
     {
-        iDisguiseTimer = Time.time + fBloodTimeLeft;
+        fDisguiseTimer = Time.time + fBloodTimeLeft;
         currentState = 0;
     }
 
@@ -250,7 +250,7 @@ public class Player_Controller : MonoBehaviour
         UIReference.StartBloodTimer(disguise);
 
         bDisguised = true;
-        iDisguiseTimer = Time.time + 10;
+        fDisguiseTimer = Time.time + 10;
         transform.Find("CollisionBall").GetComponent<CollisionBallHandler>().iDisguised = 1;
     }
 

@@ -30,9 +30,9 @@ public class UI_Controller : MonoBehaviour {
 	bool bMessageAppearing;
 	bool bMessageShowing;
 	bool bMessageDisappearing;
-	float bMessageTime;
+	float fMessageTime;
 	bool bDisguised;
-	float bBloodTimer;
+	float fBloodTimer;
 	bool bBusy;
 	UnityScript.Lang.Array MessageBuffer;
 	int currentState;
@@ -101,11 +101,11 @@ public class UI_Controller : MonoBehaviour {
 		((SpriteRenderer)UIBack.GetComponent(typeof(SpriteRenderer))).enabled = true;
 	}
 	public virtual void Pause() {
-		fBloodTimeLeft = bBloodTimer - Time.time;
+		fBloodTimeLeft = fBloodTimer - Time.time;
 		currentState = 1;
 	}
 	public virtual void UnPause() {
-		bBloodTimer = Time.time + fBloodTimeLeft;
+		fBloodTimer = Time.time + fBloodTimeLeft;
 		currentState = 0;
 	}
 	public virtual void StartBloodTimer(string disguise) {
@@ -113,7 +113,7 @@ public class UI_Controller : MonoBehaviour {
 		bloodScale.y = 1f;
 		UIBlood.transform.localScale = bloodScale;
 		bDisguised = true;
-		bBloodTimer = Time.time + 0.6f;
+		fBloodTimer = Time.time + 0.6f;
 		if (disguise == "guard") ((SpriteRenderer)transform.Find("UISkin").GetComponent(typeof(SpriteRenderer))).sprite = republicanSkin;
 	}
 	public virtual void Visibility(bool open) {
@@ -291,11 +291,11 @@ public class UI_Controller : MonoBehaviour {
 		} else if (text != "I don't need to go back that way..." && text != "That person doesn't seem to be listening." && text != "That person can't get here." && text != "Select a lower-ranking person to call over." && text != "Cannot send someone there." && text != "(You can press Escape to cancel)") MessageBuffer.push(text);
 	}
 	public virtual void HandleBlood() {
-		if (bDisguised == true && !(Time.time < bBloodTimer)) {
+		if (bDisguised == true && !(Time.time < fBloodTimer)) {
 			var bloodScale = UIBlood.transform.localScale;
 			bloodScale.y -= 0.1f;
 			UIBlood.transform.localScale = bloodScale;
-			bBloodTimer = Time.time + 1f;
+			fBloodTimer = Time.time + 1f;
 			if (!(UIBlood.transform.localScale.y > 0)) {
 				((SpriteRenderer)transform.Find("UISkin").GetComponent(typeof(SpriteRenderer))).sprite = skinrenderSkin;
 				bDisguised = false;
@@ -313,9 +313,9 @@ public class UI_Controller : MonoBehaviour {
 		} else {
 			bMessageAppearing = false;
 			bMessageShowing = true;
-			bMessageTime = Time.time + 4;
+			fMessageTime = Time.time + 4;
 		} else if (bMessageShowing == true) {
-			if (!(Time.time < bMessageTime)) {
+			if (!(Time.time < fMessageTime)) {
 				bMessageDisappearing = true;
 				bMessageShowing = false;
 			}
