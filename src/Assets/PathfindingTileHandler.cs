@@ -71,19 +71,19 @@ public class PathfindingTileHandler : MonoBehaviour  {
 	public virtual UnityScript.Lang.Array GetAdjacentTiles() {
 		//Retireve transforms of all gameobjects that are in this tile's parent and at its vicinity and are registered
 		//as pathfinding tiles
-		GameObject[] pos = null;
+		GameObject[] tiles = null;
 		
 		int index = 0;
 		foreach (Transform tr in this.transform.parent) {
 			if (tr.gameObject.tag == "walkable" && tr.gameObject != this.gameObject) {index ++;}  
 		}
 		
-		pos = new GameObject[index];
+		tiles = new GameObject[index];
 		
 		index = 0;
 		foreach (Transform tr in this.transform.parent) {
 			if (tr.gameObject.tag == "walkable" && tr.gameObject != this.gameObject) { 
-				pos[index] = tr.gameObject;
+				tiles[index] = tr.gameObject;
 				index ++;
 			} 
 		}
@@ -91,16 +91,16 @@ public class PathfindingTileHandler : MonoBehaviour  {
 		UnityScript.Lang.Array adjacent = new UnityScript.Lang.Array();
 		
 		//From the short list of tiles in this vicinity, check if there is a direct line of sight between the two 
-		for (int i = 0; i < pos.Length; i++) {
+		for (int i = 0; i < tiles.Length; i++) {
 			//Reacheability decision based on this formula
 			//If distance between the two is 0.4f or larger immediately fail
-			if ((pos[i].transform.position - this.gameObject.transform.position).magnitude < (0.4f) && (pos[i].transform.position - this.gameObject.transform.position).magnitude > 0) {
+			if ((tiles[i].transform.position - this.gameObject.transform.position).magnitude < (0.4f) && (tiles[i].transform.position - this.gameObject.transform.position).magnitude > 0) {
 				bool didHit = false;
 				UnityScript.Lang.Array furtherColliders = new UnityScript.Lang.Array();
 				//Shooting a Ray towards the other point. If it hits something else that isn't a walkable tile then this is not 
 				//a valid destination.
 				while (didHit == false) {
-					Vector2 direction = pos[i].transform.position - this.gameObject.transform.position;
+					Vector2 direction = tiles[i].transform.position - this.gameObject.transform.position;
 					float distance = direction.magnitude;
 					direction = direction / distance;
 					
@@ -111,7 +111,7 @@ public class PathfindingTileHandler : MonoBehaviour  {
 						didHit = true;
 					
 					//Case we hit the point
-					} else if (hit.collider.gameObject == pos[i] ) {
+					} else if (hit.collider.gameObject == tiles[i] ) {
 						
 						//Bad corner case issue resolution
 						//Take the perpendicular to direction
@@ -119,16 +119,16 @@ public class PathfindingTileHandler : MonoBehaviour  {
 	
 						hit = Physics2D.Raycast(new Vector2(this.transform.position.x + (perpDir.x * 0.03f), this.transform.position.y + (perpDir.y * 0.03f)), direction, distance);
 						
-						if (hit.collider.gameObject == pos[i]) {
+						if (hit.collider.gameObject == tiles[i]) {
 					
 							hit = Physics2D.Raycast(new Vector2(this.transform.position.x - (perpDir.x * 0.03f), this.transform.position.y - (perpDir.y * 0.03f)), direction, distance);
 							//Went through on both corner rays
-							if (hit.collider.gameObject == pos[i]) {
+							if (hit.collider.gameObject == tiles[i]) {
 								didHit = true;
 								
-								adjacent.push(pos[i]);
+								adjacent.push(tiles[i]);
 								
-								Debug.DrawLine(this.transform.position, pos[i].transform.position, Color.white, 10.0f);
+								Debug.DrawLine(this.transform.position, tiles[i].transform.position, Color.white, 10.0f);
 							} else {
 							
 							

@@ -3,11 +3,6 @@ using UnityEngine;
 [System.Serializable]
 public class PuzzlePauseSwitchHandler : MonoBehaviour
 {
-    public PuzzlePauseSwitchHandler()
-    {
-
-    }
-
     // Called when a collider stops touching this object's collider; toggles the parent puzzle's pause when it was the player.
     public virtual void OnCollisionExit2D(Collision2D col)
     {

@@ -24,10 +24,6 @@ public class Puzzle_Controller : MonoBehaviour {
 	private GameObject targetingReticle;
 	public GameObject bloodClass;
 	
-	public Puzzle_Controller () {
-		
-	}
-	
 	public virtual IEnumerator KillEnemy (GameObject enemy) {
 		yield return new WaitForSeconds(0.5f);
 		for (int y = 0; y < childList.length; y++) {

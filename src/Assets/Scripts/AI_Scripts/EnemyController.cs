@@ -1022,8 +1022,8 @@ public partial class EnemyController : MonoBehaviour
         {
             path.push(currentTile);
             currentTile = ((PathfindingTileHandler)currentTile.GetComponent(typeof(PathfindingTileHandler))).parentTile;
-            GameObject parentTile = (GameObject)path[path.length - 1];
-            Debug.DrawLine(currentTile.transform.position, parentTile.transform.position, Color.green, 10);
+            GameObject previousTile = (GameObject)path[path.length - 1];
+            Debug.DrawLine(currentTile.transform.position, previousTile.transform.position, Color.green, 10);
         }
         path.push(startPoint);
         return path;
