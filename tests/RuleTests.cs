@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on
+// Coordinates, sight arcs, tile neighbours and door contacts, checked directly
 public class RuleTests
 {
 	[Fact]
